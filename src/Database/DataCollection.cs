@@ -1,0 +1,44 @@
+using OblaVik;
+using OblaVik.Sql;
+using System.Collections.Generic;
+
+namespace OblaVik.Database
+{
+    public class DataCollection<T> where T:IsDatabaseObject, new()
+    {
+        public static List<T> ObjectsToSave = new List<T>();
+        public static List<T> ObjectsToRemove = new List<T>();
+
+        /// <summary>
+        /// Saves run before removals. Neither list is cleared, so each call writes every listed
+        /// record again.
+        /// </summary>
+        public static void Save()
+        {
+            var db = new DatabaseObject<T>();
+            T dbo;
+
+            foreach (var d in ObjectsToSave)
+            {
+                dbo = d;
+
+                // A positive ID counts as already stored, and zero or less is created.
+                if (dbo.ID > 0)
+                {
+                    db.Update(dbo);
+                }
+                else
+                {
+                    var h = db.Create(dbo, false).Result;
+                }
+            }
+
+            foreach (var d in ObjectsToRemove)
+            {
+                dbo = d;
+
+                db.Delete(dbo);
+            }
+        }
+    }
+}

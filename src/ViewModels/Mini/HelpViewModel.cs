@@ -1,0 +1,126 @@
+using OblaVik.Extensions;
+using OblaVik.Helpers;
+using OblaVik.Languages;
+using OblaVik.Models;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using System.Windows.Input;
+using System;
+
+namespace OblaVik.ViewModels.Mini
+{
+    public class HelpViewModel : ViewModelBase
+    {
+        private HelpItem selectedHelpItem;
+        private List<HelpItem> helpItems;
+        private ICommand setSelectedHelpItem;
+
+
+        public HelpItem SelectedHelpItem
+        {
+            get
+            {
+                // With no topic picked, the first topic is shown by default; this returns null
+                // when the list is empty.
+                return selectedHelpItem == null ? HelpItems.FirstOrDefault() : selectedHelpItem;
+            }
+            set
+            {
+                selectedHelpItem = value;
+                OnPropertyChanged(nameof(SelectedHelpItem));
+            }
+        }
+
+        public List<HelpItem> HelpItems
+        {
+            get
+            {
+                return helpItems;
+            }
+            set
+            {
+                helpItems = value;
+                OnPropertyChanged(nameof(HelpItems));
+            }
+        }
+
+        public ICommand SetSelectedHelpItemCommand
+        {
+            get => setSelectedHelpItem;
+            set => setSelectedHelpItem = value;
+        }
+
+        public HelpViewModel()
+        {
+            if (HelpItems == null)
+            {
+                LoadHelpContent();
+            }
+
+            // Only "el-GR" gets the Greek title; every other language gets English.
+            Title = LanguageBase.LanguageCode.Equals("el-GR") ? "Κέντρο βοήθειας" : "Help center";
+
+           
+            SetSelectedHelpItemCommand = new DelegateCommand(new Action<object>(ob => SetSelectedHelpItem(ob as HelpItem)));
+        }
+
+        private void SetSelectedHelpItem(HelpItem item)
+        {
+            SelectedHelpItem = item;
+        }
+
+        public void LoadHelpContent()
+        {
+            // The list is replaced before any download, so topics added before a failed load
+            // remain.
+            HelpItems = new List<HelpItem>();
+            XmlDocument doc = new XmlDocument();
+            // Leaves external DTDs and entities unresolved.
+            doc.XmlResolver = null;
+            doc.Load(@"http://help.example/ForProgram/Help/Help.xml");
+
+            XmlElement root = doc.DocumentElement;
+            XmlNodeList nodeList = root.SelectNodes("/Help/HelpItem");
+
+
+            foreach (XmlNode node in nodeList)
+            {
+                //Load each file
+
+                XmlDocument doc2 = new XmlDocument();
+                doc2.XmlResolver = null;
+                // A HelpItem entry without a File element throws here.
+                doc2.Load($@"http://help.example/ForProgram/Help/{LanguageBase.LanguageCode}/{node["File"].InnerText}");
+                // The absolute path matches only a root element named HelpItem, so each file adds
+                // at most one topic.
+                XmlNodeList nodeList2 = doc2.DocumentElement.SelectNodes("/HelpItem");
+
+                foreach (XmlNode nodeChild in nodeList2)
+                {
+                    HelpItem HelpItem = XmlToClass.ConvertXmlToClass<HelpItem>(nodeChild);
+
+                    // When conversion leaves Items unset, subtopics are read from the children of
+                    // the topic's last child node.
+                    if (HelpItem.Items == null)
+                    {
+                        var child = nodeChild.LastChild;
+
+                        if (child != null)
+                        {
+                            HelpItem.Items = new List<HelpItem>();
+
+                            foreach (XmlNode childChild in child.ChildNodes)
+                            {
+                                HelpItem.Items.Add(XmlToClass.ConvertXmlToClass<HelpItem>(childChild));
+                            }
+                        }
+                    }
+
+                    HelpItems.Add(HelpItem);
+                }
+            }
+        }
+
+    }
+}

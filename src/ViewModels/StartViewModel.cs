@@ -1,0 +1,11 @@
+namespace OblaVik.ViewModels
+{
+   public   class StartViewModel
+    {
+       
+        public StartViewModel()
+       {        
+       }
+       
+    }
+}
