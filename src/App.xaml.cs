@@ -50,9 +50,9 @@ namespace OblaVik
                 }
 
                 //Killing the browser thread
-                if (((MainWindow)MainWindow).MainWindowViewModel.PlaylistVM.Browser != null)
+                if (Views.MainWindow.MainWindowViewModel.PlaylistVM.Browser != null)
                 {
-                    ((MainWindow)MainWindow).MainWindowViewModel.PlaylistVM.Browser.ForceClose();
+                    Views.MainWindow.MainWindowViewModel.PlaylistVM.Browser.ForceClose();
                 }
 
                 //Save all the settings
@@ -107,7 +107,7 @@ namespace OblaVik
         public static UserSettings UserSettings = new UserSettings();
 
         public static OtherSettings OtherSettings = new OtherSettings();
-        public static LanguageSettings LanguageSettings = new LanguageSettings();
+        public static OblaVik.Settings.LanguageSettings LanguageSettings = new OblaVik.Settings.LanguageSettings();
 
         public static ThemeSettings ThemeSettings = new ThemeSettings();
         public static AutomationSettings AutomationSettings = new AutomationSettings();

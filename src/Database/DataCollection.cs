@@ -1,5 +1,4 @@
 using OblaVik;
-using OblaVik.Sql;
 using System.Collections.Generic;
 
 namespace OblaVik.Database

@@ -1,5 +1,3 @@
-using OblaVik.Database.Tables;
-using SolroRex.Databases;
 using MySql.Data.MySqlClient;
 using System;
 using System.Linq;

@@ -1,5 +1,4 @@
 using OblaVik.Database;
-using OblaVik.Database.Model;
 using System;
 
 namespace OblaVik.Models
@@ -12,7 +11,7 @@ namespace OblaVik.Models
         {
             DatabaseObject<User> carObject = new DatabaseObject<User>();
             if (Login(user) == true) { return true; }
-			else if (carObject.Single(ob => ob.Mail.ToLower().Equals(user.Mail.ToLower())) != null)
+			else if (carObject.Single(ob => ob.Mail.ToLower().Equals(user.Mail.ToLower())).Result != null)
 			{
 				return false;
 			}

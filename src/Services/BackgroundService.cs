@@ -2,7 +2,7 @@ using OblaVik.Helpers;
 using OblaVik.Models;
 using OblaVik.Services;
 using OblaVik.ViewModels.Mini;
-using OblaVik.Views.MainWindow;
+using static OblaVik.Views.MainWindow;
 using System.Timers;
 using System.Windows;
 

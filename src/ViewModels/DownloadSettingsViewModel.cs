@@ -5,7 +5,6 @@ using OblaVik.Extensions;
 using OblaVik;
 using System.IO;
 using OblaVik.Helpers;
-using OblaVik.Settings;
 using OblaVik.Languages;
 
 namespace OblaVik.ViewModels

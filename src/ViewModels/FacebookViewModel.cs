@@ -11,7 +11,6 @@ using OblaVik.Services;
 using OblaVik.Controls.UserControls;
 using System.Windows.Threading;
 using OblaVik.Languages;
-using OblaVik.Views.MainWindow;
 
 namespace OblaVik.ViewModels
 {
@@ -226,7 +225,7 @@ namespace OblaVik.ViewModels
             {
                 // Once signed in, the same command opens the friends page instead of the sign-in
                 // browser.
-                Facebook page = new Facebook();
+                Views.Facebook page = new Views.Facebook();
 
                 page.DataContext = this;
 
@@ -267,7 +266,7 @@ namespace OblaVik.ViewModels
 
                 // The popup binds to MainWindowViewModel.FacebookVM rather than this instance, so
                 // its state follows that shared view model.
-                Facebook facebookView = new Facebook() { DataContext = MainWindowViewModel.FacebookVM };
+                Views.Facebook facebookView = new Views.Facebook() { DataContext = MainWindowViewModel.FacebookVM };
                 facebookView.ProfileVisibility = Visibility.Collapsed;
 
                 stackPanel.Children.Add(facebookView);

@@ -1,12 +1,10 @@
 using OblaVik.Controls.UserControls;
-using OblaVik.Controls.Wpf;
 using OblaVik.Extensions;
 using OblaVik.Languages;
 using OblaVik.Models;
 using OblaVik.Services.Downloader;
 using OblaVik.ViewModels.Mini;
 using OblaVik.Views;
-using OblaVik.Views.DialogWindows;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

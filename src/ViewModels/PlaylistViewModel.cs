@@ -20,7 +20,6 @@ using Microsoft.Win32;
 using System.IO;
 using OblaVik.ViewModels.AsyncTasks;
 using OblaVik.ViewModels.Mini;
-using OblaVik.Views.MainWindow;
 
 namespace OblaVik.ViewModels
 {
@@ -148,8 +147,9 @@ namespace OblaVik.ViewModels
         public PlaylistViewModel(IEnumerable<Video> pl = null, string playlist_name = null)
         {
             // Setting this to true first also replaces Playlist with a placeholder that shows the
-            // loading message until the loaded lists arrive.
-            LoadingPlaylists = true;
+            // loading message until the loaded lists arrive. Videos given here are shown at once.
+            LoadingPlaylists = pl == null;
+            if (pl != null) Playlist = new UserPlaylist() { Name = playlist_name, Videos = new ObservableCollection<Video>(pl) };
             // The videos of every playlist are fetched on a separate thread. The last loaded
             // playlist becomes the current one, and LoadingPlaylists is cleared only after
             // Playlist and AllPlaylists are set.
@@ -743,6 +743,8 @@ namespace OblaVik.ViewModels
                                               {
                                                   return Playlist.Videos != null && Playlist.Videos.Count > 0;
                                               });
+
+            SpeechService.AddSupport(this);
             try
             {
 

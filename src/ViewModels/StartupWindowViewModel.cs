@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Threading;
 using System.Threading;
-using OblaVik.WindowCommunication;
 using OblaVik.Services;
 using OblaVik.ViewModels.AsyncTasks;
 using OblaVik.Views;
@@ -181,6 +180,14 @@ namespace OblaVik.ViewModels
         {
           get { return currentLoading;}
           set { currentLoading = value; OnPropertyChanged("CurrentLoading"); }
+        }
+
+        // The start-up panel covers the main screen until the user has signed in.
+        private Visibility startupPanelVisibility = Visibility.Visible;
+        public Visibility StartupPanelVisibility
+        {
+            get { return startupPanelVisibility; }
+            set { startupPanelVisibility = value; OnPropertyChanged("StartupPanelVisibility"); }
         }
 
         #endregion

@@ -1,4 +1,3 @@
-using Google.GData.YouTube;
 using OblaVik.Controls.HardCoded;
 using OblaVik.Extensions;
 using OblaVik.Languages;
@@ -6,7 +5,6 @@ using OblaVik.Models;
 using OblaVik.Services;
 using OblaVik.ViewModels.Mini;
 using OblaVik.Views;
-using OblaVik.Views.MainWindow;
 using OblaVik.Views.Mini;
 using System;
 using System.Collections.Generic;
@@ -257,10 +255,11 @@ namespace OblaVik.ViewModels
         private void search()
         {
             System.Windows.Application.Current.MainWindow.Cursor = System.Windows.Input.Cursors.Wait;
-            // When results arrive, the normal cursor comes back and the search term is saved on a
-            // background task so the UI thread is not held up.
+            // When results arrive, they become the result list, the normal cursor comes back and
+            // the search term is saved on a background task so the UI thread is not held up.
             Youtube.SearchCompleted += (ObservableCollection<Video> list) =>
             {
+                VideoList = list;
                 System.Windows.Application.Current.MainWindow.Cursor = System.Windows.Input.Cursors.Arrow;
                 System.Threading.Tasks.Task.Factory.StartNew(() => SearchHistory.SaveSearchTerm(Name));
             };

@@ -7,20 +7,14 @@ using System.Windows.Input;
 using OblaVik.Languages;
 using OblaVik.Extensions;
 using OblaVik.Services;
-using OblaVik.Settings;
-using OblaVik.Downloader;
 using OblaVik.ViewModels.Mini;
 using OblaVik.Converters;
-using OblaVik.Finders ;
 using System.Diagnostics;
 using OblaVik.Controls;
 using System.Windows.Controls;
 using OblaVik.Helpers;
-using OblaVik.Models.MetroModels.Youtube;
 using OblaVik.Views;
-using Google.GData.YouTube;
 using OblaVik.Controls.HardCoded;
-using OblaVik.Controls.Mini;
 
 namespace OblaVik.ViewModels
 {

@@ -13,13 +13,14 @@ namespace OblaVik.Views {
 		public Chat() {
 			InitializeComponent();
 			vm = MainWindow.MainWindowViewModel.View as ChatViewModel;
+			vm.ShowMessage = ShowmyText;
 		}
 
 		void ShowmyText() {
 			vm.Messages.Add(new ChatMessage() { 
 				Text = vm.Text,
 				UserName = App.ThisUser.Name,
-				Time = DateTime.Now.ToShortDateString()
+				Time = DateTime.Now.ToShortTimeString()
 			});
 			vm.Text = string.Empty;
 		}

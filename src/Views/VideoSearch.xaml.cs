@@ -88,6 +88,14 @@ namespace OblaVik.Views
                 e.Handled = true;
             };
 
+            // The search history is a plain list that grows while the program runs, so the
+            // suggestions are read again each time the list opens.
+            SearchTxt.DropDownOpened += (s, e) =>
+            {
+                SearchTxt.GetBindingExpression(ItemsControl.ItemsSourceProperty).UpdateTarget();
+                SearchTxt.Items.Refresh();
+            };
+
             //textbox event for max result numbers
             MaxResultsTxt.ValueChanged += (s, e) =>
             {

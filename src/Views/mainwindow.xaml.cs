@@ -36,6 +36,7 @@ namespace OblaVik.Views
             InitializeComponent();
 
             DataContext = MainWindowViewModel;
+            RegisterGlobalEvents();
         }
         void RegisterGlobalEvents()
         {

@@ -3,8 +3,11 @@ using System.Runtime.InteropServices;
 
 namespace mshtml
 {
+    // Only the members called here are declared, so every interface is dispatch-only: calls go
+    // through IDispatch by DispId, not by vtable slot.
     [ComImport]
     [Guid("3050F485-98B5-11CF-BB82-00AA00BDCE0B")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [TypeIdentifier]
     public interface IHTMLDocument3
     {
@@ -19,7 +22,19 @@ namespace mshtml
     }
 
     [ComImport]
+    [Guid("332C4425-26CB-11D0-B483-00C04FD90119")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    [TypeIdentifier]
+    public interface IHTMLDocument2
+    {
+        [DispId(1004)]
+        IHTMLElement body { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+    }
+
+    [ComImport]
     [Guid("3050f1ff-98b5-11cf-bb82-00aa00bdce0b")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [TypeIdentifier]
     public interface IHTMLElement
     {
@@ -30,6 +45,7 @@ namespace mshtml
 
     [ComImport]
     [Guid("3050f25e-98b5-11cf-bb82-00aa00bdce0b")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [TypeIdentifier]
     public interface IHTMLStyle
     {

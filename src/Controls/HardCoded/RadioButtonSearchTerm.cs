@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Controls;
-using OblaVik.Views.MainWindow;
+using static OblaVik.Views.MainWindow;
 
 namespace OblaVik.Controls.HardCoded
 {

@@ -69,6 +69,22 @@ namespace OblaVik.Controls.HardCoded
 					case "entertainment":
 						_value = "ψυχαγωγία";
 						break;
+
+					case "most discussed":
+						_value = "πιο σχολιασμένα";
+						break;
+
+					case "most popular":
+						_value = "πιο δημοφιλή";
+						break;
+
+					case "most recent":
+						_value = "πιο πρόσφατα";
+						break;
+
+					case "top rated":
+						_value = "κορυφαία";
+						break;
 				}
 			}
 			else

@@ -1,4 +1,3 @@
-using OblaVik.Controls.Headers;
 using OblaVik.Controls.HardCoded;
 using OblaVik.Models;
 using OblaVik.Services;

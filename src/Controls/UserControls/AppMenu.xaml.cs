@@ -109,7 +109,7 @@ namespace OblaVik.Controls.UserControls
             }
             else if (WindowType == ControlWindowType.VideoView)
             {
-                ((((VisualParent as ContentPresenter).Parent as StackPanel).Parent as VideoView).WindowState = WindowState.Minimized);
+                (((VisualParent as ContentPresenter).Parent as StackPanel).Parent as VideoView).WindowState = WindowState.Minimized;
             }
             else if (WindowType == ControlWindowType.PopupFacebook) 
             {
@@ -121,7 +121,7 @@ namespace OblaVik.Controls.UserControls
             }
             else if(WindowType == ControlWindowType.GenericTubeWindow)
             {
-                (((VisualParent as StackPanel).Parent as TubeWindow).WindowState = WindowState.Minimized);
+                ((VisualParent as StackPanel).Parent as TubeWindow).WindowState = WindowState.Minimized;
             }
             else
             {
@@ -160,7 +160,7 @@ namespace OblaVik.Controls.UserControls
             }
             else if (WindowType == ControlWindowType.VideoView) 
             {
-                ((((VisualParent as ContentPresenter).Parent as StackPanel).Parent as VideoView).Close());
+                (((VisualParent as ContentPresenter).Parent as StackPanel).Parent as VideoView).Close();
             }
             else if (WindowType == ControlWindowType.PopupFacebook && OblaVik.Views.MainWindow.MainWindowViewModel.FacebookVM.PopupWindow != null && OblaVik.Views.MainWindow.MainWindowViewModel.FacebookVM.PopupWindow.IsVisible) 
             {
@@ -170,7 +170,7 @@ namespace OblaVik.Controls.UserControls
             }
             else if(WindowType == ControlWindowType.GenericTubeWindow)
             {
-                (((VisualParent as StackPanel).Parent as TubeWindow).Close());
+                ((VisualParent as StackPanel).Parent as TubeWindow).Close();
             }
             else if(WindowType == ControlWindowType.PopupFacebook)
             {

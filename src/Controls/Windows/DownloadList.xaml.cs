@@ -11,8 +11,6 @@ using OblaVik.Controls.HardCoded;
 using System.Windows.Media.Effects;
 using System.Diagnostics;
 using GongSolutions.Wpf.DragDrop;
-using OblaVik.ViewModels.Search;
-using OblaVik.Controls.Pages;
 
 namespace OblaVik.Controls.Windows
 {

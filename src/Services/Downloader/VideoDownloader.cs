@@ -83,12 +83,12 @@ namespace OblaVik.Services.Downloader
 
             // A fresh client per run, so a client disposed by an earlier Cancel is never reused.
             client = new WebClient();
+            // A failed download is rethrown by Execute on the calling thread; thrown in this
+            // callback, it would end the program and leave Execute waiting.
+            Exception error = null;
             client.DownloadFileCompleted += (sender, args) =>
             {
-                if (args.Error != null)
-                {
-                    throw args.Error;
-                }
+                error = args.Error;
 
                 handle.Set();
             };
@@ -119,6 +119,10 @@ namespace OblaVik.Services.Downloader
             {
                 client.DownloadFileAsync(new Uri(Video.DownloadUrl), SavePath);
                 handle.WaitOne();
+                if (error != null)
+                {
+                    throw error;
+                }
             }
             finally
             {

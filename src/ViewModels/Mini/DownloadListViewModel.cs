@@ -5,7 +5,6 @@ using OblaVik.Languages;
 using OblaVik.Models;
 using OblaVik.Services;
 using OblaVik.Services.Downloader;
-using OblaVik.Views.MainWindow;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -508,14 +507,14 @@ namespace OblaVik.ViewModels.Mini
         }
 
         /// <summary>
-        /// The window is built asynchronously on the UI dispatcher. The mode is captured once: it
-        /// is built only while PopupList is null, so later calls with another mode keep the first
-        /// placement.
+        /// The window is built on the UI dispatcher before this returns, so the caller can show it
+        /// at once. The mode is captured once: it is built only while PopupList is null, so later
+        /// calls with another mode keep the first placement.
         /// </summary>
         private void InitializePopupList(OpenMode mode = OpenMode.Popup)
         {
 
-            Application.Current.Dispatcher.InvokeAsync(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 this.PopupList = new Window();
                 this.PopupList.AllowsTransparency = Application.Current.MainWindow.AllowsTransparency;

@@ -12,6 +12,11 @@ namespace OblaVik.ViewModels.Mini
 {
     public class HelpViewModel : ViewModelBase
     {
+        /// <summary>
+        /// The help server's folder: it holds Help.xml and one folder of topic files per language.
+        /// </summary>
+        public static string HelpServer = "http://help.example/ForProgram/Help";
+
         private HelpItem selectedHelpItem;
         private List<HelpItem> helpItems;
         private ICommand setSelectedHelpItem;
@@ -78,7 +83,7 @@ namespace OblaVik.ViewModels.Mini
             XmlDocument doc = new XmlDocument();
             // Leaves external DTDs and entities unresolved.
             doc.XmlResolver = null;
-            doc.Load(@"http://help.example/ForProgram/Help/Help.xml");
+            doc.Load(HelpServer + "/Help.xml");
 
             XmlElement root = doc.DocumentElement;
             XmlNodeList nodeList = root.SelectNodes("/Help/HelpItem");
@@ -91,7 +96,7 @@ namespace OblaVik.ViewModels.Mini
                 XmlDocument doc2 = new XmlDocument();
                 doc2.XmlResolver = null;
                 // A HelpItem entry without a File element throws here.
-                doc2.Load($@"http://help.example/ForProgram/Help/{LanguageBase.LanguageCode}/{node["File"].InnerText}");
+                doc2.Load($@"{HelpServer}/{LanguageBase.LanguageCode}/{node["File"].InnerText}");
                 // The absolute path matches only a root element named HelpItem, so each file adds
                 // at most one topic.
                 XmlNodeList nodeList2 = doc2.DocumentElement.SelectNodes("/HelpItem");
