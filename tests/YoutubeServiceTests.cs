@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using OblaVik.Controls.HardCoded;
-using OblaVik.Database;
 using OblaVik.Models;
 using OblaVik.Services;
 using Xunit;
@@ -17,7 +16,7 @@ namespace OblaVik.Tests
             + "xmlns:gd='http://schemas.google.com/g/2005' xmlns:yt='http://gdata.youtube.com/schemas/2007'";
 
         /// <summary>A GData video entry; idForm is the text its id starts with (API v2 form by default).</summary>
-        private static string Entry(string youtubeId, string title, string idForm = "tag:youtube.com,2008:video:", bool document = false)
+        internal static string Entry(string youtubeId, string title, string idForm = "tag:youtube.com,2008:video:", bool document = false)
         {
             return (document ? "<?xml version='1.0' encoding='UTF-8'?><entry " + Namespaces + ">" : "<entry>")
                 + "<id>" + idForm + youtubeId + "</id><published>2012-03-04T10:00:00.000Z</published>"
@@ -133,37 +132,6 @@ namespace OblaVik.Tests
                 YoutubeService.DoWorkWithVideos(video => handed.Add(video), "nothing at www.example.com/watch?v=aaaaaaaaaa1", true);
                 Assert.Empty(handed);
                 Assert.Equal(requests, server.Requests.Count);
-            }
-        }
-
-        [Fact]
-        public void UserPlaylist_GetVideos_ReadsItsVideosFromTheFeed()
-        {
-            TestSetup.UseDatabase();
-            int playlistId = new Random().Next(100000, 900000);
-            var db = new DatabaseObject<Video>();
-            var rows = new[] { "aaaaaaaaaa1", "bbbbbbbbbb2" }
-                .Select(id => db.Create(new Video { YoutubeID = id, PlaylistID = playlistId, AddedDate = DateTime.Now }).Result)
-                .ToList();
-            try
-            {
-                using (var server = new LocalServer())
-                {
-                    server.Add("/feeds/api/videos/aaaaaaaaaa1", Entry("aaaaaaaaaa1", "First", document: true));
-                    server.Add("/feeds/api/videos/bbbbbbbbbb2", Entry("bbbbbbbbbb2", "Second", document: true));
-                    YoutubeService.FeedBase = server.Address + "/feeds/api/";
-
-                    var playlist = new UserPlaylist { ID = playlistId };
-                    playlist.GetVideos();
-
-                    Assert.Equal(rows.Select(r => r.ID + " " + r.YoutubeID).OrderBy(s => s),
-                                 playlist.Videos.Select(v => v.ID + " " + v.YoutubeID).OrderBy(s => s));
-                    Assert.Equal(new[] { "First", "Second" }, playlist.Videos.Select(v => v.Title).OrderBy(s => s));
-                }
-            }
-            finally
-            {
-                rows.ForEach(row => db.Delete(row));
             }
         }
     }

@@ -1,5 +1,6 @@
 using OblaVik;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace OblaVik.Database
 {
@@ -10,14 +11,15 @@ namespace OblaVik.Database
 
         /// <summary>
         /// Saves run before removals. Neither list is cleared, so each call writes every listed
-        /// record again.
+        /// record again. A record listed twice is written once, and one also listed for removal
+        /// is not written.
         /// </summary>
         public static void Save()
         {
             var db = new DatabaseObject<T>();
             T dbo;
 
-            foreach (var d in ObjectsToSave)
+            foreach (var d in ObjectsToSave.Except(ObjectsToRemove))
             {
                 dbo = d;
 

@@ -83,6 +83,8 @@ namespace OblaVik.Models
                     try
                     {
                         Video video = YoutubeService.ConvertFromYID(videosId[i].YoutubeID, videosId[i].ID).Result;
+                        // Kept, so that saving the playlist again does not move its stored videos.
+                        video.PlaylistID = this.ID;
                         Videos.Add(video);
                     }
                     catch (Exception) { }

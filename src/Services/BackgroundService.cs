@@ -16,6 +16,8 @@ namespace OblaVik.Services
     {
         private static Timer Timer = new Timer(3800);
         private static bool Started = false;
+        // The clipboard text already handled, so a copied link is sent once and not on every tick.
+        private static string HandledText = null;
 
         /// <summary>
         /// Starts the automation process for Youtube
@@ -30,8 +32,9 @@ namespace OblaVik.Services
                     // must be used on the UI thread, so each tick runs through the dispatcher.
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        if (Clipboard.ContainsText())
+                        if (Clipboard.ContainsText() && Clipboard.GetText() != HandledText)
                         {
+                            HandledText = Clipboard.GetText();
                             YoutubeService.DoWorkWithVideos(video =>
                             {
                                 if (video == null) return;

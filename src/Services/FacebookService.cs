@@ -254,9 +254,9 @@ namespace OblaVik.Services
                 Fullname = name;
                 Firstname = first_name;
                 Lastname = last_name;
-                // DateTime.Parse uses the current culture and throws if the birthday is missing or
-                // unparsable.
-                Birthday = DateTime.Parse(birthday);
+                // The Graph sends MM/DD/YYYY whatever the machine's culture; a missing or
+                // unparsable birthday throws.
+                Birthday = DateTime.Parse(birthday, System.Globalization.CultureInfo.InvariantCulture);
                 FriendsCount = friends.Count;
                 GroupsCount = groups.Count;
 

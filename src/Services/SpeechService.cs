@@ -32,7 +32,8 @@ namespace OblaVik.Services
             Engine = new SpeechRecognitionEngine();
             Engine.SetInputToDefaultAudioDevice();
             Engine.LoadGrammar(grammar);
-            Engine.SpeechRecognized += new EventHandler<SpeechRecognizedEventArgs>(engine_SpeechRecognized);
+            // The engine raises this on a worker thread; windows and view models are used on the UI thread.
+            Engine.SpeechRecognized += (s, e) => Application.Current.Dispatcher.Invoke(() => engine_SpeechRecognized(s, e));
             Engine.RecognizeAsync(RecognizeMode.Multiple);
             // Must be set before the loop; AddSupport then registers with the engine instead of
             // appending to WillSupported mid-enumeration.

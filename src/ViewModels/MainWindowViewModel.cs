@@ -266,15 +266,15 @@ namespace OblaVik.ViewModels {
                     }
                 }
                 else {
+                    // The view left is the one GoPrev shows; after going back, GoNext shows it again.
+                    if (value == PrevViewModel) { PrevViewModel = null; NextViewModel = LeftSideViewModel; }
+                    else if (value != LeftSideViewModel) { PrevViewModel = LeftSideViewModel; NextViewModel = null; }
                     Application.Current.Dispatcher.Invoke(new Action(() => { LeftSideViewModel = value; }));
                     Application.Current.MainWindow.Title = value.Title;
 
                     if (ViewModelChanged != null) {
                         ViewModelChanged(null, value);
                     }
-
-                    // Records the view just shown. GoNext shows it again.
-                    NextViewModel = value;
                 }
             }
         }
@@ -309,11 +309,11 @@ namespace OblaVik.ViewModels {
             // obj must be a boxed int, or the cast throws.
             ShareVideoWithOneUser = new DelegateCommand((obj) => shareVideo((int)obj), (obj) => obj != null && (App.IsLoggedIn == true && App.ThisUser.CurrentVideo != null && !App.ThisUser.ID.Equals((int)obj)));
             GoToSearch = new DelegateCommand((obj) => View = videoSearchVM);
-            AddToPlaylist = new DelegateCommand((video) => addtoplaylist(), (video) => App.SelectedVideos.Count > 0 || View is VideoViewModel && VideoViewModel.Video != null);
+            AddToPlaylist = new DelegateCommand((video) => addtoplaylist(), (video) => App.SelectedVideos.Count > 0 || videoWindow != null && videoWindow.IsActive && VideoViewModel.Video != null);
             GoToPlaylist = new DelegateCommand((obj) => View = PlaylistVM);
-            // obj must be a UserPlaylist. The new view model replaces PlaylistVM through the View
-            // setter, so later AddToPlaylist calls fill this playlist.
-            GoToSelectedPlayList = new DelegateCommand((obj) => View = new PlaylistViewModel((obj as Models.UserPlaylist).Videos, (obj as Models.UserPlaylist).Name));
+            // obj must be a UserPlaylist. It becomes the current playlist of the one PlaylistVM (which
+            // keeps AllPlaylists and the saved ID), so later AddToPlaylist calls fill this playlist.
+            GoToSelectedPlayList = new DelegateCommand((obj) => { PlaylistVM.Playlist = obj as Models.UserPlaylist; View = PlaylistVM; });
             GoToCurrentVideo = new DelegateCommand((obj) => View = new VideoViewModel(), (obj) => VideoViewModel.Video != null && VideoViewModel.Video.Author != null && !(View is VideoViewModel));
             GoToSettings = new DelegateCommand((obj) => View = new SettingsViewModel());
             ExtractVideo = new DelegateCommand((obj) => extractVideoVoid());
@@ -336,6 +336,7 @@ namespace OblaVik.ViewModels {
 
             openFileDialog.Multiselect = true;
             if (openFileDialog.ShowDialog() == true) {
+                Directory.CreateDirectory(App.DownloadSettings.DownloadsPath);
                 for (int i = 0; i < openFileDialog.FileNames.Count(); i++) {
                     // The output name keeps the picked file's name with ".flv" changed to ".mp3",
                     // for example "clip.flv" gives DownloadsPath\clip.mp3.
@@ -395,7 +396,7 @@ namespace OblaVik.ViewModels {
         /// VideosSearched.
         /// </summary>
         private void addtoplaylist() {
-            if ((View is VideoViewModel)) {
+            if (videoWindow != null && videoWindow.IsActive) {
                 PlaylistVM.Playlist.Videos.Add(VideoViewModel.Video);
             }
             else {

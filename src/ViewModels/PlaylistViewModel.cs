@@ -147,12 +147,12 @@ namespace OblaVik.ViewModels
         public PlaylistViewModel(IEnumerable<Video> pl = null, string playlist_name = null)
         {
             // Setting this to true first also replaces Playlist with a placeholder that shows the
-            // loading message until the loaded lists arrive. Videos given here are shown at once.
-            LoadingPlaylists = pl == null;
-            if (pl != null) Playlist = new UserPlaylist() { Name = playlist_name, Videos = new ObservableCollection<Video>(pl) };
+            // loading message until the loaded lists arrive.
+            LoadingPlaylists = true;
             // The videos of every playlist are fetched on a separate thread. The last loaded
-            // playlist becomes the current one, and LoadingPlaylists is cleared only after
-            // Playlist and AllPlaylists are set.
+            // playlist becomes the current one unless videos were already put in the current one
+            // (the playlist file given at start); a user without playlists gets a new one.
+            // LoadingPlaylists is cleared only after Playlist and AllPlaylists are set.
             MainWindowAsyncTask.PlaylistLoaded += (_plst) =>
             {
                 var _playlists = _plst.ToList();
@@ -160,10 +160,22 @@ namespace OblaVik.ViewModels
                 {
                     _playlists.ForEach((ob) => ob.GetVideos());
                     App.ThisUser.Playlists = _playlists;
-                    Playlist = _playlists.LastOrDefault();
+                    if (Playlist.Count == 0) Playlist = _playlists.LastOrDefault() ?? new UserPlaylist() { Name = DateTime.Now.ToShortDateString() };
                     AllPlaylists = new ObservableCollection<UserPlaylist>(_playlists);
                     LoadingPlaylists = false;
                 }).Start();
+            };
+            PlaylistSavedForUser += (pl) =>
+            {
+                // The event may be raised off the dispatcher, so the shared collection and the
+                // cursor are updated through InvokeAsync. The saved playlist stays the current one,
+                // so saving it again updates its row.
+                Application.Current.MainWindow.Dispatcher.InvokeAsync(() =>
+                {
+                    if (!AllPlaylists.Contains(pl)) AllPlaylists.Add(pl);
+                    Playlist = pl;
+                    Application.Current.MainWindow.Cursor = Cursors.Arrow;
+                });
             };
             LoadDelegateCommands();
             // Connecting HasStop to stop is what ends the run and closes the browser once the last
@@ -337,6 +349,8 @@ namespace OblaVik.ViewModels
         private void stop()
         {
             _timer.Stop();
+            // A new timer drops this run's Tick handler, so the next start attaches exactly one.
+            _timer = new DispatcherTimer();
             // Stopping returns the main view to video search and clears the video being shown.
             MainWindowViewModel.View = MainWindowViewModel.VideoSearchVM;
             VideoViewModel.Video = null;
@@ -364,16 +378,6 @@ namespace OblaVik.ViewModels
             Application.Current.MainWindow.Cursor = Cursors.Wait;
             Application.Current.MainWindow.Dispatcher.InvokeAsync(() =>
             {
-                PlaylistSavedForUser += (pl) =>
-                {
-                    // The event may be raised off the dispatcher, so the shared collection and the
-                    // cursor are updated through InvokeAsync.
-                    Application.Current.MainWindow.Dispatcher.InvokeAsync(() =>
-                    {
-                        AllPlaylists.Add(pl);
-                        Application.Current.MainWindow.Cursor = Cursors.Arrow;
-                    });
-                };
                 if (Playlist.Videos == null || Playlist.Videos.Count == 0)
                 {
                     return;
@@ -760,7 +764,7 @@ namespace OblaVik.ViewModels
                     doc.Load(current);
                     var root = doc.DocumentElement;
                     var videos = root.SelectNodes("/Playlist/video");
-                    if (Playlist == null)
+                    if (Playlist == null || LoadingPlaylists)
                     {
                         Playlist = new UserPlaylist();
                         Playlist.Name = root.GetAttribute("name");

@@ -200,6 +200,8 @@ namespace OblaVik.ViewModels
                                 Application.Current.MainWindow.Cursor= System.Windows.Input.Cursors.Wait;
                                      
                                         Errors.Clear ();   
+                                        // The box holds the plain password; accounts keep it in base 64, as the start-up login sends it.
+                                        App.ThisUser.Password = App.ThisUser.Password?.EncodeTo64();
                                                  if(!UserExtented.Login (App.ThisUser)  )                              {if (!   UserExtented.TryLogin(App.ThisUser) ) {Errors.Add("Το ε-μαιλ χρησιμοποιείτε  ήδη , παρακαλώ πληκτρολογήστε άλλο ...");}}
                                                          
                                            if(Errors.Count==0)
@@ -214,7 +216,6 @@ namespace OblaVik.ViewModels
                                                     OnPropertyChanged("CanViewRegistedContent");
                                                     MainWindow.MainWindowViewModel.OnPropertyChanged("CanViewRegistedContent");
                                              }
-                                             else {Application.Current.MainWindow.Close(); }
                    
                   Application.Current.MainWindow.Cursor= System.Windows.Input.Cursors.Arrow;
                                          }

@@ -48,6 +48,16 @@ namespace OblaVik.ViewModels
         {
             // Search can run only while Name is non-empty.
             Search = new DelegateCommand(obj => search(), obj => string.IsNullOrEmpty(Name) ? false : true);
+            // When results arrive, they become the result list, the normal cursor comes back and
+            // the search term is saved (when the settings let search terms be published) on a
+            // background task so the UI thread is not held up. Subscribed once, so each search
+            // saves its term once.
+            Youtube.SearchCompleted += (ObservableCollection<Video> list) =>
+            {
+                VideoList = list;
+                System.Windows.Application.Current.MainWindow.Cursor = System.Windows.Input.Cursors.Arrow;
+                if (App.OtherSettings.CanPublishSearchTerms) System.Threading.Tasks.Task.Factory.StartNew(() => SearchHistory.SaveSearchTerm(Name));
+            };
 
             AddToSelectionListOrPlay = new DelegateCommand((video) => addtoselectionlistorplayvideo(video as Video));
 
@@ -255,14 +265,6 @@ namespace OblaVik.ViewModels
         private void search()
         {
             System.Windows.Application.Current.MainWindow.Cursor = System.Windows.Input.Cursors.Wait;
-            // When results arrive, they become the result list, the normal cursor comes back and
-            // the search term is saved on a background task so the UI thread is not held up.
-            Youtube.SearchCompleted += (ObservableCollection<Video> list) =>
-            {
-                VideoList = list;
-                System.Windows.Application.Current.MainWindow.Cursor = System.Windows.Input.Cursors.Arrow;
-                System.Threading.Tasks.Task.Factory.StartNew(() => SearchHistory.SaveSearchTerm(Name));
-            };
 
             // Defaults to "relevance". Values are lower-cased except viewcount, which is sent as
             // the camel-cased "viewCount".

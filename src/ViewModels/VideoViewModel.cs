@@ -56,6 +56,8 @@ namespace OblaVik.ViewModels
                                       Video.Link=new Uri( Video.Link .ToString ().Replace ("autoplay=1", "autoplay=0")) ;
                                   }
                                  OnPropertyChanged("AutoPlay");
+                                 // The player is reloaded with the new autoplay value.
+                                 OnPropertyChanged("Url");
                               }
                           }
                   

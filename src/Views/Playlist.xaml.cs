@@ -81,10 +81,9 @@ namespace OblaVik.Views
         }
         private void TextBlock_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            // Requires RightSideViewModel to be a PlaylistViewModel at this point.
             if (e.ClickCount == 2)
             {
-                (MainWindow.MainWindowViewModel.RightSideViewModel as PlaylistViewModel).PlayVideo.Execute(playlistListBox.SelectedItem as Video);
+                vm.PlayVideo.Execute(playlistListBox.SelectedItem as Video);
             }
         }
         private void playlist_view_button_click(object sender, RoutedEventArgs e)

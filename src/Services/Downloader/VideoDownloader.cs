@@ -5,7 +5,8 @@ using System.Threading;
 namespace OblaVik.Services.Downloader
 {
     /// <summary>
-    /// Raised by no code shown here; it carries no message or inner exception.
+    /// Raised by DownloadUrlResolver when the watch page carries no stream list; it carries no
+    /// message or inner exception.
     /// </summary>
     public class VideoNotAvailableException : Exception
     {

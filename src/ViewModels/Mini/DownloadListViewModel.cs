@@ -13,7 +13,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -95,9 +94,9 @@ namespace OblaVik.ViewModels.Mini
             {
                 App.DownloadSettings.DownloadsPath = string.Format("{0}\\Downloads\\", Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             }
-            // The import runs on a pool task, so the dialog and the file read do not run on the UI
-            // thread.
-            this.ImportFromFile = new DelegateCommand(ob => Task.Factory.StartNew(this.ImportFromFileVoid, TaskCreationOptions.AttachedToParent));
+            // The import runs on its own STA thread (a file dialog needs one), so the dialog and
+            // the file read do not run on the UI thread.
+            this.ImportFromFile = new DelegateCommand(ob => { Thread import = new Thread(this.ImportFromFileVoid) { IsBackground = true }; import.SetApartmentState(ApartmentState.STA); import.Start(); });
             // Both open commands are enabled only while the list window is closed; IsOpen is kept
             // in step with window visibility.
             this.OpenPopup = new DelegateCommand(obj => AddVideoToDownload(null, OpenMode.Popup), obj => this.IsOpen == false);
@@ -508,10 +507,10 @@ namespace OblaVik.ViewModels.Mini
 
         /// <summary>
         /// The window is built on the UI dispatcher before this returns, so the caller can show it
-        /// at once. The mode is captured once: it is built only while PopupList is null, so later
-        /// calls with another mode keep the first placement.
+        /// at once. Each time it is shown it docks as a sidebar when the last open command was
+        /// Sidebar (popupMode).
         /// </summary>
-        private void InitializePopupList(OpenMode mode = OpenMode.Popup)
+        private void InitializePopupList()
         {
 
             Application.Current.Dispatcher.Invoke(() =>
@@ -544,7 +543,7 @@ namespace OblaVik.ViewModels.Mini
                     if ((bool)e.NewValue)
                     {
                         this.IsOpen = true;
-                        if (mode == OpenMode.Sidebar)
+                        if (this.popupMode == OpenMode.Sidebar)
                         {
                             this.WindowTopMost = true;
                             this.PopupList.Topmost = this.WindowTopMost;
@@ -561,6 +560,9 @@ namespace OblaVik.ViewModels.Mini
                         this.IsOpen = false;
                     }
                 };
+                // Closing only hides the window, as the menu's exit button does, so that it can be
+                // shown again (a closed window cannot).
+                this.PopupList.Closing += (s, e) => { e.Cancel = true; this.PopupList.Hide(); };
             });
         }
 
@@ -568,6 +570,7 @@ namespace OblaVik.ViewModels.Mini
         {
             View, Popup, Sidebar, Nothing
         };
+        private OpenMode popupMode = OpenMode.Popup;
 
         /// <summary>
         /// A null video with Popup or Sidebar only shows or restores the window. A non-null video
@@ -577,11 +580,12 @@ namespace OblaVik.ViewModels.Mini
         {
             if (this.PopupList == null)
             {
-                this.InitializePopupList(mode);
+                this.InitializePopupList();
             }
 
             if (_video == null && (mode == OpenMode.Popup || mode == OpenMode.Sidebar))
             {
+                this.popupMode = mode;
                 if (mode == OpenMode.Sidebar)
                 {
                     // AppMenu.ToTray is called before the window is shown.
