@@ -14,11 +14,10 @@ namespace OblaVik.Services
         private static readonly object _logLock = new object();
 
         /// <summary>
-        /// Makes sure the log folder exists and marks the start of a run in the log.
+        /// Marks the start of a run in the log (which makes the log folder when it is missing).
         /// </summary>
         public static void Start()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(LogPath));
             write("start", null, null);
         }
 

@@ -162,7 +162,8 @@ namespace OblaVik.ViewModels.AsyncTasks
         private void hasLogged()
         {
             Theme theme = ThemeService.Themes.FirstOrDefault(t => t.Name == App.ThisUser.ThemeName);
-            if (theme != null) ThemeService.SetTheme(theme, App.ThisUser);
+            // The theme already in use needs no change (SetTheme would only write the same row again).
+            if (theme != null && theme != ThemeService.ThisTheme) ThemeService.SetTheme(theme, App.ThisUser);
 
             List<UserPlaylist> playlists = DatabaseService.UserPlaylists.Result.Where(pl => pl.UserID == App.ThisUser.ID).ToList();
             if (PlaylistLoaded != null) PlaylistLoaded(playlists);
