@@ -32,7 +32,8 @@ namespace OblaVik.Services
                     // must be used on the UI thread, so each tick runs through the dispatcher.
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        if (Clipboard.ContainsText() && Clipboard.GetText() != HandledText)
+                        if (Clipboard.ContainsText() && Clipboard.GetText() != HandledText &&
+                            !Clipboard.GetText().Contains(ViewModels.VideoViewModel.CopyParameterFromOblaVik))
                         {
                             HandledText = Clipboard.GetText();
                             YoutubeService.DoWorkWithVideos(video =>

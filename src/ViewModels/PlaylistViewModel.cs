@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Security.Policy;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -592,6 +593,8 @@ namespace OblaVik.ViewModels
         #region Clear
         private void clear()
         {
+            // A running play is stopped first; its timer would read the new, empty playlist.
+            if (isStarted) stop();
             // The new playlist has ID 0, so saving it creates a new record and leaves any stored
             // playlist unchanged.
             Playlist = new UserPlaylist() { Name = DateTime.Now.ToShortDateString(), ID = 0, Videos = new ObservableCollection<Video>() };
@@ -735,9 +738,10 @@ namespace OblaVik.ViewModels
 
             ImportFromFile = new DelegateCommand((ob) =>
             {
-                // HideScheduler makes the scheduler that queued this task invisible as the current
-                // scheduler inside ImportFromFileVoid.
-                Task.Factory.StartNew(ImportFromFileVoid, TaskCreationOptions.HideScheduler);
+                // The import runs on its own STA thread, because a file dialog needs one.
+                Thread import = new Thread(ImportFromFileVoid) { IsBackground = true };
+                import.SetApartmentState(ApartmentState.STA);
+                import.Start();
             });
             DownloadAll = new DelegateCommand((ob) =>
             {

@@ -81,7 +81,7 @@ namespace OblaVik.Views
                 // Name tracks every key release, so a click on the search image sees the latest
                 // text.
                 vm.Name = SearchTxt.Text;
-                if (e.Key == Key.Return)
+                if (e.Key == Key.Return && !string.IsNullOrWhiteSpace(vm.Name))
                 {
                     vm.Search.Execute(null);
                 }

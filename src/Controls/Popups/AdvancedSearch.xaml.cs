@@ -29,6 +29,10 @@ namespace OblaVik.Controls.Popups
             // The metadata default is captured once per type, so each instance takes the theme
             // current at its creation.
             this.Theme = ThemeService.ThisTheme;
+            // The popup is built anew with the search view, so each category box shows the
+            // categories the search still filters by (setting IsChecked does not run the command).
+            foreach (var box in new[] { musicBtn, animalsBtn, howtoBtn, newsBtn, gamingBtn, entertaimnetBtn })
+                box.IsChecked = MainWindow.MainWindowViewModel.VideoSearchVM.SelectedCategories.Contains(box.Category);
         }
 
         private void OrderBy_Checked(object sender, RoutedEventArgs e)

@@ -287,6 +287,8 @@ namespace OblaVik.Controls.UserControls
         {
             App.OtherSettings.Reset();
             App.DownloadSettings.Reset();
+            // Reset empties the downloads folder; it falls back to Desktop\Downloads, as at start.
+            App.DownloadSettings.DownloadsPath = string.Format("{0}\\Downloads\\", Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             App.AutomationSettings.Reset();
             App.ThemeSettings.Reset();
         }
