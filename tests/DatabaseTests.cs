@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using OblaVik.Database;
 using OblaVik.Models;
 using OblaVik.Services;
+using MySql.Data.MySqlClient;
 using Xunit;
 
 namespace OblaVik.Tests
@@ -75,6 +76,36 @@ namespace OblaVik.Tests
 
             // Newest first.
             Assert.Equal(new[] { second.ID, first.ID }, new DatabaseObject<Video>().List.Where(v => v.PlaylistID == playlistId).Select(v => v.ID));
+
+            // A failed read reaches the caller instead of an empty list.
+            var good = DatabaseConnection.conString;
+            DatabaseConnection.conString = new MySqlConnectionStringBuilder(good) { Database = "no_such_db" }.ConnectionString;
+            try
+            {
+                await Assert.ThrowsAnyAsync<Exception>(() => db.Where(v => true));
+            }
+            finally
+            {
+                DatabaseConnection.conString = good;
+            }
+        }
+
+        [Table(Name = "flags")]
+        private class Flag : IsDatabaseObject
+        {
+            [Column("id", DataTypes.Integer, ColumnTypes.PrimaryKey)]
+            public override int ID { get; set; }
+
+            [Column("on", DataTypes.Boolean, ColumnTypes.Normal)]
+            public bool On { get; set; }
+        }
+
+        [Fact]
+        public void Properties_WritesBooleansAsOneOrZero()
+        {
+            var db = new DatabaseObject<Flag>();
+            Assert.Equal("1", db.Properties(new Flag { On = true })["on"]);
+            Assert.Equal("0", db.Properties(new Flag { On = false })["on"]);
         }
 
         [Fact]
@@ -86,7 +117,7 @@ namespace OblaVik.Tests
             int id = SimpleDatabase.Execute("SELECT id FROM search_history WHERE search_term = \"{0}\"", term);
 
             Assert.Equal(term, (await new DatabaseObject<SearchHistory>().GetById(id)).SearchTerm);
-            Assert.Equal(0, SimpleDatabase.Execute("SELECT id FROM no_such_table"));
+            Assert.Throws<MySqlException>(() => SimpleDatabase.Execute("SELECT id FROM no_such_table"));
         }
 
         [Fact]

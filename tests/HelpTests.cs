@@ -39,6 +39,10 @@ namespace OblaVik.Tests
                     Assert.Equal("Advanced search", search.Items.Single().Title);
                     Assert.Equal(2, search.Items.Single().Order);
                     Assert.Empty(vm.HelpItems[1].Items);
+
+                    // Without the help server the help center still opens, with no topics.
+                    HelpViewModel.HelpServer = help.Address + "/none";
+                    Assert.Empty(new HelpViewModel().HelpItems);
                 }
                 finally
                 {

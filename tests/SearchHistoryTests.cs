@@ -18,13 +18,14 @@ namespace OblaVik.Tests
         [Fact]
         public async Task SaveSearchTerm_StoresANewTermOnce()
         {
-            var term = "Term " + Guid.NewGuid().ToString("N");
-            SearchHistory.SearchTerms = new List<string>();
+            // A dashed term is new when its title and its number differ from a stored one's.
+            var term = "Term " + Guid.NewGuid().ToString("N") + " - 1";
+            SearchHistory.SearchTerms = new List<string> { "song - 12" };
 
             Assert.True(await SearchHistory.SaveSearchTerm(term));
             Assert.False(await SearchHistory.SaveSearchTerm(term.ToUpper()));
 
-            Assert.Equal(new[] { term.ToLower() }, SearchHistory.SearchTerms);
+            Assert.Equal(new[] { "song - 12", term.ToLower() }, SearchHistory.SearchTerms);
             var row = (await new DatabaseObject<SearchHistory>().Where(h => h.SearchTerm == term.ToLower())).Single();
             Assert.Contains(row.Language, new[] { "el-GR", "en-US" });
         }
@@ -34,7 +35,7 @@ namespace OblaVik.Tests
         [InlineData("metallica one live")]  // extends a stored term
         [InlineData("wow remix")]           // extends "owo" once w and o are the same
         [InlineData("song - 3")]            // same text before the dash
-        [InlineData("other - 1")]           // part after the dash inside the stored one
+        [InlineData("other - 12")]          // same part after the dash
         public async Task SaveSearchTerm_RejectsRelatedTerms(string term)
         {
             SearchHistory.SearchTerms = new List<string> { "metallica one", "owo", "song - 12" };

@@ -151,6 +151,7 @@ namespace OblaVik.Database
                     switch (cprop.DataType)
                     {
                         case DataTypes.Boolean:
+                            value = (bool)prop.GetValue(obj, null) ? "1" : "0";
                             break;
                         case DataTypes.Date:
                             CultureInfo greek = new CultureInfo("el-GR");
@@ -254,9 +255,8 @@ namespace OblaVik.Database
             {
                 conn.Open();
                 DbDataReader rdr = new MySqlCommand("SELECT * FROM " + TableName + " WHERE id=" + id, conn).ExecuteReaderAsync().Result;
-                // The result of ReadAsync is not checked. If no row matches, column reads throw:
-                // the bool path does not catch this, while the other columns keep their defaults.
-                await rdr.ReadAsync();
+                // No row for the id gives default(T).
+                if (!await rdr.ReadAsync()) return default(T);
                 PropertyInfo[] properties = obj.GetType().GetProperties();
                 foreach (var prop in properties)
                 {
@@ -302,8 +302,8 @@ namespace OblaVik.Database
         }
 
         /// <summary>
-        /// Reads the whole table, unordered, and filters in memory. Any exception ends the read,
-        /// and the rows matched so far are returned.
+        /// Reads the whole table, unordered, and filters in memory. A failed read throws to the
+        /// caller, so no partial list is returned.
         /// </summary>
         public async Task<IEnumerable<T>> Where(Func<T, bool> func)
         {
@@ -346,6 +346,7 @@ namespace OblaVik.Database
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
             return finalList;

@@ -24,9 +24,9 @@ namespace OblaVik.Database
 
                     var cmd = BuildCommand(query, parameters, con);
 
-                    // Statements containing INSERT, DELETE or UPDATE return the affected row
-                    // count.
-                    if (query.Contains("INSERT") || query.Contains("DELETE") || query.Contains("UPDATE"))
+                    // Statements containing INSERT, DELETE or UPDATE, in any case, return the
+                    // affected row count.
+                    if (Regex.IsMatch(query, "INSERT|DELETE|UPDATE", RegexOptions.IgnoreCase))
                     {
                         id = cmd.ExecuteNonQuery();
                     }
@@ -41,7 +41,6 @@ namespace OblaVik.Database
                         sdr.Close();
                     }
                 }
-                catch { }
                 finally
                 {
                     con.Close();

@@ -68,12 +68,12 @@ namespace OblaVik.Models
                     if (notNumber.Contains(notNumberNew))
                         return false;
 
-                    // Rejects when the new part after the dash occurs inside the stored one, so
-                    // stored "a - 12" blocks "b - 1".
+                    // Rejects when the part after the dash is the stored one's, so stored
+                    // "a - 12" blocks "b - 12" but not "b - 1".
                     var number = compare.Substring(compare.IndexOf('-') + 1);
                     var numberNew = term.Substring(term.IndexOf('-') + 1);
 
-                    if (number.Contains(numberNew))
+                    if (number.Equals(numberNew))
                         return false;
                 }
             }

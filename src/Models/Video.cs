@@ -143,7 +143,7 @@ namespace OblaVik.Models
                     || String.IsNullOrEmpty(link.ToString())
                     || link.ToString().Contains("watch"))
                 {
-                    link = new Uri("http://www.youtube.com/v/" + YoutubeID + "?fs=1&amp;hl=el_GR&autoplay=1");
+                    link = new Uri("http://www.youtube.com/v/" + YoutubeID + "?fs=1&hl=el_GR&autoplay=1");
                 }
                 return link;
             }

@@ -132,7 +132,8 @@ namespace OblaVik.ViewModels
 
             FacebookService.Connected += (user) =>
             {
-                UpdateCombos(user);
+                // An empty first name marks a failed connect, which leaves the user signed out.
+                if (!string.IsNullOrEmpty(user.Firstname)) UpdateCombos(user);
             };
 
             this.LoginToFacebook = new DelegateCommand((ob) => Login());
@@ -177,7 +178,7 @@ namespace OblaVik.ViewModels
                 Window _win = new Window();
                 WebBrowser _wb = new WebBrowser();
 
-                FacebookService.Connected += (user) =>
+                FacebookConnected onConnected = (user) =>
                 {
                     // An empty first name marks a failed connect. Returning here leaves the
                     // sign-in window open.
@@ -196,12 +197,15 @@ namespace OblaVik.ViewModels
                         "Σύνδεση ως " + User.Firstname, User.Fullname + " , μόλις συνδέσατε τον λογαριασμό σας με το facebook !", 
                         "OblaVik Facebook", "OblaVik Facebook");
                 };
+                FacebookService.Connected += onConnected;
 
                 // Navigation starts before ShowDialog, which blocks until the window closes.
                 _wb.Navigate(FacebookService.OAauthURL);
 
                 _win.Closed += (s, e) =>
                 {
+                    // This sign-in's handler goes with its window, so a later Login adds the only one.
+                    FacebookService.Connected -= onConnected;
                     if (!IsLoggedIn)
                     {
                         // VC l'erreur est déjà gérés par les Info Bulles. (The error is already gereted by the notify)

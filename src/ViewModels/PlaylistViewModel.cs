@@ -290,7 +290,8 @@ namespace OblaVik.ViewModels
             // For example, a 180-second video at a speed of 250 gets 180 + 10 = 190 seconds before
             // the next one starts.
             _timer.Interval = new TimeSpan(0, 0, vid.Duration + SecondsToWaitBeforePlayNextVideo());
-            VideoFinished += (s, v) =>
+            // Attached once, by the first start.
+            if (VideoFinished == null) VideoFinished += (s, v) =>
             {
                 v.IsPlaying = false;
             };
@@ -749,7 +750,7 @@ namespace OblaVik.ViewModels
             },
                                               (oob) =>
                                               {
-                                                  return Playlist.Videos != null && Playlist.Videos.Count > 0;
+                                                  return Playlist != null && Playlist.Videos != null && Playlist.Videos.Count > 0;
                                               });
 
             SpeechService.AddSupport(this);

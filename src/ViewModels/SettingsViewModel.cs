@@ -221,7 +221,7 @@ namespace OblaVik.ViewModels
                                          }
                            private bool canregisterorlogin()
                            {
-                                   if(!App.IsLoggedIn || (App.ThisUser!=null && App.ThisUser.Password!=null || App.ThisUser.Password.Length>3 || App.ThisUser.Mail!=null || App.ThisUser.Mail.Contains ("@") ) )
+                                   if(!App.IsLoggedIn || (App.ThisUser!=null && App.ThisUser.Password!=null && App.ThisUser.Password.Length>3 && App.ThisUser.Mail!=null && App.ThisUser.Mail.Contains ("@") ) )
                                         {return true;}
                                           return false;
                                                  } 

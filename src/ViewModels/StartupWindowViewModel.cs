@@ -110,17 +110,23 @@ namespace OblaVik.ViewModels
             Thread loginTask = new Thread(() => {
                 if (string.IsNullOrWhiteSpace(App.ThisUser.Mail) || string.IsNullOrWhiteSpace(App.ThisUser.Password))
                 {
-                    if (LanguageCode.Equals("el-GR")) Errors.Add("Παρακαλώ συμπληρώστε σωστά τα πεδία");
-                    else Errors.Add("Please provide e-mail and password");
+                    lock (_errorsLock)
+                    {
+                        if (LanguageCode.Equals("el-GR")) Errors.Add("Παρακαλώ συμπληρώστε σωστά τα πεδία");
+                        else Errors.Add("Please provide e-mail and password");
+                    }
                 }
                 else
                 {
 
                     if (!UserExtented.TryLogin(App.ThisUser))
                     {
-                        if (LanguageCode.Equals("el-GR"))
-                            Errors.Add("Λάθος κωδικός ή το ε-μαιλ  χρησιμοποιείται ήδη , παρακαλώ ξαναπροσπαθήστε ...");
-                        else Errors.Add("Whrong password or e-mail is already in use , please try again ...");
+                        lock (_errorsLock)
+                        {
+                            if (LanguageCode.Equals("el-GR"))
+                                Errors.Add("Λάθος κωδικός ή το ε-μαιλ  χρησιμοποιείται ήδη , παρακαλώ ξαναπροσπαθήστε ...");
+                            else Errors.Add("Whrong password or e-mail is already in use , please try again ...");
+                        }
                     }
 
                     if (Errors.Count == 0)

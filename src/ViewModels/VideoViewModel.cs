@@ -47,11 +47,11 @@ namespace OblaVik.ViewModels
                               set
                               {
                                   autoPlay = value;
-                                  if (value )
+                                  if (value && Video != null)
                                    {
                                        Video.Link=new Uri( Video.Link .ToString ().Replace ("autoplay=0", "autoplay=1")) ;
                                    }
-                                  else 
+                                  else if (Video != null)
                                   {
                                       Video.Link=new Uri( Video.Link .ToString ().Replace ("autoplay=1", "autoplay=0")) ;
                                   }
@@ -73,7 +73,7 @@ namespace OblaVik.ViewModels
                 if(isAuto)
                     {auto="1";}
                     videolink = videolink.Replace("watch?v=", "v/");
-                        videolink = videolink.Replace("&feature=related", "?fs=1&amp;hl=el_GR");
+                        videolink = videolink.Replace("&feature=related", "?fs=1&hl=el_GR");
                       videolink=string.Format("{0}&autoplay={1}",videolink,auto );
             
                  return videolink;
@@ -92,7 +92,7 @@ namespace OblaVik.ViewModels
                                    {auto="1";}
                                string refined= string.Format("{0}&autoplay={1}",Video.Link .ToString() ,auto);
                                refined = refined.Replace("watch?v=", "v/");
-                               refined = refined.Replace("&feature=related", "?fs=1&amp;hl=el_GR");
+                               refined = refined.Replace("&feature=related", "?fs=1&hl=el_GR");
                                  return refined;
                             }
                          }
@@ -141,6 +141,7 @@ namespace OblaVik.ViewModels
                         ,
                            };
                               myprocess.Start();
+                              myprocess.Dispose();
                    
             
         }
@@ -157,7 +158,7 @@ namespace OblaVik.ViewModels
                         public VideoViewModel(Video vid)
                          {
                               if (vid != null)  { Video = vid; }
-                                else { return; }
+                                else { LoadDelegates(); return; }
                               
                               title=Video .Title  ;
                               App.OtherSettings  .LastVideoYoutubeID =Video.YoutubeID;

@@ -66,10 +66,10 @@ namespace OblaVik.ViewModels.Mini
 
         public static ObservableCollection<Video> VideosList = new ObservableCollection<Video>();
         /// <summary>
-        /// Lock object passed to EnableCollectionSynchronization, because import and download
-        /// callbacks touch the list from non-UI threads.
+        /// Lock object passed to EnableCollectionSynchronization and taken by each change, because
+        /// import and download callbacks touch the list from non-UI threads. Shared, as the list is.
         /// </summary>
-        private object _listclock = new object();
+        private static object _listclock = new object();
         #region Commands implementations
 
         public ICommand DownloadVideo { get; private set; }
@@ -119,7 +119,7 @@ namespace OblaVik.ViewModels.Mini
             this.DownloadAudioAAC = new DelegateCommand(obj => this.DownloadAudioVoid(obj, "aac"));
             this.DownloadAudioVORBIS = new DelegateCommand(obj => this.DownloadAudioVoid(obj, "vorbis"));
             this.PlayVideo = new DelegateCommand(obj => this.PlayVideoVoid(obj as Video));
-            this.RemoveFromList = new DelegateCommand(obj => this.List.Remove(obj as Video));
+            this.RemoveFromList = new DelegateCommand(obj => { lock (_listclock) this.List.Remove(obj as Video); });
 
             SpeechService.AddSupport(this);
         }
@@ -614,9 +614,12 @@ namespace OblaVik.ViewModels.Mini
                 {
                         // The duplicate check is against the static list, so an ID already present
                         // from any instance is not added twice.
-                        if (!VideosList.Any(ob => ob.YoutubeID == _video.YoutubeID))
+                        lock (_listclock)
                         {
-                            VideosList.Add(_video);
+                            if (!VideosList.Any(ob => ob.YoutubeID == _video.YoutubeID))
+                            {
+                                VideosList.Add(_video);
+                            }
                         }
 
                     if (mode == OpenMode.Popup)

@@ -60,7 +60,8 @@ namespace OblaVik.ViewModels.Mini
         {
             if (HelpItems == null)
             {
-                LoadHelpContent();
+                // Without the help server the window opens with no topics.
+                try { LoadHelpContent(); } catch (Exception) { }
             }
 
             // Only "el-GR" gets the Greek title; every other language gets English.
