@@ -73,8 +73,9 @@ namespace OblaVik
                 DataCollection<UserPlaylist>.Save();
                 DataCollection<Video>.Save();
             }
-            catch
+            catch (Exception ex)
             {
+                CatchExceptionService.Catch(ex.Message, null, false);
             }
         }
 
@@ -155,7 +156,6 @@ namespace OblaVik
             startupWindow.Visibility = Visibility.Visible;
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
             Application.Current.DispatcherUnhandledException += new DispatcherUnhandledExceptionEventHandler(Current_DispatcherUnhandledException);
-            this.Dispatcher.UnhandledException += new DispatcherUnhandledExceptionEventHandler(Dispatcher_UnhandledException);
             startupWindow.Show();
 
             //Start the speech recognition service if activated
@@ -183,7 +183,7 @@ namespace OblaVik
         void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             CatchExceptionService.Catch(e.ExceptionObject.ToString(), null, true);
-            MainWindow.Close();
+            Dispatcher.Invoke(() => MainWindow.Close());
         }
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute()]

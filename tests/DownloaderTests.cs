@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
+using System.Threading.Tasks;
 using OblaVik.Models;
 using OblaVik.Services.Downloader;
 using Xunit;
@@ -123,6 +124,22 @@ namespace OblaVik.Tests
             }
             File.Delete(path);
             File.Delete(path + ".2");
+        }
+
+        [Fact]
+        public void VideoDownloader_SizeBytes_ReleasesItsConnection()
+        {
+            using (var server = new LocalServer())
+            {
+                server.Add("/videoplayback", new byte[1000]);
+                server.Add("/watch", WatchPage("clip", Stream(server.Address + "/videoplayback?id=1", 18)));
+                VideoInfo video = DownloadUrlResolver.GetDownloadUrls(server.Address + "/watch").Single();
+                // With one connection to the server, a size read that keeps it open blocks the next.
+                ServicePointManager.FindServicePoint(new Uri(server.Address)).ConnectionLimit = 1;
+
+                Assert.Equal(1000, new VideoDownloader(video, "unused").SizeBytes);
+                Assert.True(Task.Run(() => new VideoDownloader(video, "unused").SizeBytes).Wait(5000));
+            }
         }
 
         [Fact]

@@ -11,6 +11,12 @@ namespace OblaVik.Tests
     public class FacebookTests
     {
         [Fact]
+        public void OAauthURL_StartsItsQueryWithTheClientId()
+        {
+            Assert.StartsWith("https://www.facebook.com/dialog/oauth?client_id=" + FacebookService.AppID + "&", FacebookService.OAauthURL);
+        }
+
+        [Fact]
         public void User_HoldsFriendsGroupsAndOnlineFriendsFromTheGraph()
         {
             string graph = FacebookClient.GraphAddress;

@@ -27,7 +27,10 @@ namespace OblaVik.Tests
         public void LanguageBase_LoadsShippedFile(string code, string balloonText)
         {
             string before = LanguageBase.LanguageCode;
-            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            string cwd = Directory.GetCurrentDirectory();
+            // The program's folder is read whatever the working directory, as when opening an
+            // associated file starts the program in that file's folder.
+            Directory.SetCurrentDirectory(Path.GetTempPath());
             LanguageBase.LanguageCode = code;
             try
             {
@@ -37,6 +40,7 @@ namespace OblaVik.Tests
             finally
             {
                 LanguageBase.LanguageCode = before;
+                Directory.SetCurrentDirectory(cwd);
             }
         }
 
@@ -44,12 +48,9 @@ namespace OblaVik.Tests
         public void LanguageBase_ReadsKeyValueLinesInCodePage1253()
         {
             string before = LanguageBase.LanguageCode;
-            string cwd = Directory.GetCurrentDirectory();
-            string dir = Path.Combine(Path.GetTempPath(), "oblavik-lang-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(dir, "Languages"));
-            File.WriteAllLines(Path.Combine(dir, "Languages", "Rules.el-GR.lang"),
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages", "Rules.el-GR.lang");
+            File.WriteAllLines(file,
                 new[] { "Title=Λίστα", "Sum=1+1=2", "Tab=Λίστα\tαναπαραγωγής", "Title=Τίτλος" }, Encoding.GetEncoding(1253));
-            Directory.SetCurrentDirectory(dir);
             try
             {
                 LanguageBase.LanguageCode = "el-GR";
@@ -68,8 +69,7 @@ namespace OblaVik.Tests
             finally
             {
                 LanguageBase.LanguageCode = before;
-                Directory.SetCurrentDirectory(cwd);
-                Directory.Delete(dir, true);
+                File.Delete(file);
             }
         }
     }

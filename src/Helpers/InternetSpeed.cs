@@ -15,7 +15,7 @@ namespace OblaVik.Helpers
 
         public static async void CalculateDownloadSpeed()
         {
-            var client = new WebClient();
+            using var client = new WebClient();
 
             var stopWatch = new Stopwatch();
 

@@ -32,7 +32,7 @@ namespace OblaVik.Helpers
                 }
                 else
                 {
-                    AppMenu.TrayIcon.Tray_TaskBarIcon.ToolTip = en_tooltip;
+                    AppMenu.TrayIcon.Tray_TaskBarIcon.ToolTipText = en_tooltip;
                     customPopUp.NotifyText = en_text;
                     customPopUp.NotifyTitle = en_title;
                 }

@@ -19,10 +19,10 @@ namespace OblaVik.Languages
         {
             if (this.GetType().GetCustomAttributes(typeof(LanguageSettings)).Count() > 0)
             {
-                // Path "Main" with code el-GR gives "./Languages/Main.el-GR.lang"; LanguageCode is
-                // read here, so set it before construction.
+                // Path "Main" with code el-GR gives "Languages/Main.el-GR.lang" in the program's
+                // folder; LanguageCode is read here, so set it before construction.
                 this.languagePath = string.Format("{0}.{1}.{2}"
-                , "./Languages/" + (this.GetType().GetCustomAttributes(typeof(LanguageSettings), true).FirstOrDefault() as LanguageSettings).Path
+                , Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages", (this.GetType().GetCustomAttributes(typeof(LanguageSettings), true).FirstOrDefault() as LanguageSettings).Path)
                 , LanguageCode
                 , "lang");
 

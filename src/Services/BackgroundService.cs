@@ -26,6 +26,8 @@ namespace OblaVik.Services
         {
             if (!Started)
             {
+                // A new timer on each start, so the handler below is attached to it once.
+                Timer = new Timer(interval);
                 Timer.Elapsed += (s, e) =>
                 {
                     // Elapsed fires on a thread-pool thread, but the clipboard and the view models

@@ -25,16 +25,14 @@ namespace OblaVik.Services
                 request.KeepAlive = false;
                 request.UseBinary = true;
 
-                var response = (FtpWebResponse)request.GetResponse();
-                var ftpStream = response.GetResponseStream();
-                var reader = new StreamReader(ftpStream);
-                var directories = await reader.ReadToEndAsync();
+                using (var response = (FtpWebResponse)request.GetResponse())
+                using (var ftpStream = response.GetResponseStream())
+                using (var reader = new StreamReader(ftpStream))
+                {
+                    var directories = await reader.ReadToEndAsync();
 
-                response.Close();
-                ftpStream.Close();
-                reader.Close();
-
-                return directories;
+                    return directories;
+                }
             }
             catch (Exception)
             {
@@ -63,9 +61,9 @@ namespace OblaVik.Services
             {
                 string trimmedDir = dir;
 
-                // Any dot at index 0 or 1 strips every dot, so "." becomes empty and is skipped.
-                // "ab.txt" keeps its dot.
-                if (trimmedDir.IndexOf('.') < 2) trimmedDir = trimmedDir.Replace(".", "");
+                // The "." entry becomes empty and is skipped. Other names, such as ".hidden" or
+                // "a.txt", keep their dots.
+                if (trimmedDir == ".") trimmedDir = "";
 
                 if (!String.IsNullOrEmpty(trimmedDir))
                 {
@@ -87,6 +85,7 @@ namespace OblaVik.Services
                     else
                     {
                         var client = new WebClient();
+                        client.DownloadFileCompleted += (s, e) => client.Dispose();
 
                         // Files are fetched over HTTP from the same relative path. The download is
                         // not awaited, so this method returns before files finish.

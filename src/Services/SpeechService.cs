@@ -29,6 +29,7 @@ namespace OblaVik.Services
         /// </summary>
         public static void Start()
         {
+            if (Engine != null) Engine.Dispose();
             Engine = new SpeechRecognitionEngine();
             Engine.SetInputToDefaultAudioDevice();
             Engine.LoadGrammar(grammar);

@@ -48,17 +48,16 @@ namespace OblaVik.Views
                 case NotifyCollectionChangedAction.Add:
                     if (downloadListBox.Items != null)
                     {
-                        MessageBox.Show((e.NewItems[0] as Video).Title);
                         ListBoxItem lbi = downloadListBox.ItemContainerGenerator.ContainerFromIndex(e.NewStartingIndex) as ListBoxItem;
                         if (lbi != null)
                         {
                             // A fresh ScaleTransform is assigned before animating, so
-                            // BeginAnimation drives this item's own transform. ScaleY runs from 1
-                            // to 0 over 500 ms.
+                            // BeginAnimation drives this item's own transform. ScaleY runs from 0
+                            // to 1 over 500 ms.
                             lbi.LayoutTransform = new ScaleTransform(1, 1);
                             DoubleAnimation animation = new DoubleAnimation();
-                            animation.From = 1;
-                            animation.To = 0;
+                            animation.From = 0;
+                            animation.To = 1;
                             animation.Duration = new Duration(new TimeSpan(0, 0, 0, 0, 500));
                             ((ScaleTransform)lbi.LayoutTransform).BeginAnimation(ScaleTransform.ScaleYProperty, animation);
                         }
@@ -105,29 +104,29 @@ namespace OblaVik.Views
 
         /// <summary>
         /// LinkToAdd is refreshed on every key-up to mirror the text box. Only Return adds the
-        /// link, and .Result waits for the conversion before adding.
+        /// link, and the conversion is awaited before adding.
         /// </summary>
-        private void videoName_KeyUp(object s, KeyEventArgs e)
+        private async void videoName_KeyUp(object s, KeyEventArgs e)
         {
             vm.LinkToAdd = videoName.Text;
             switch (e.Key)
             {
                 case Key.Return:
                     MainWindow.MainWindowViewModel.DownloadListVM.AddVideoToDownload(
-                        YoutubeService.ConvertFromYID(
-                        YoutubeService.ConvertYoutubeID(vm.LinkToAdd), 0, "format=5&license=youtube").Result,
+                        await YoutubeService.ConvertFromYID(
+                        YoutubeService.ConvertYoutubeID(vm.LinkToAdd), 0, "format=5&license=youtube"),
                         DownloadListViewModel.OpenMode.View);
                     break;
             }
             // Every key-up is marked handled, not only Return.
             e.Handled = true;
         }
-        private void LikToAddBtn_Clicked(object sender, MouseButtonEventArgs e)
+        private async void LikToAddBtn_Clicked(object sender, MouseButtonEventArgs e)
         {
             vm.LinkToAdd = videoName.Text;
             MainWindow.MainWindowViewModel.DownloadListVM.AddVideoToDownload(
-                        YoutubeService.ConvertFromYID(
-                        YoutubeService.ConvertYoutubeID(vm.LinkToAdd), 0, "format=5&license=youtube").Result,
+                        await YoutubeService.ConvertFromYID(
+                        YoutubeService.ConvertYoutubeID(vm.LinkToAdd), 0, "format=5&license=youtube"),
                         DownloadListViewModel.OpenMode.View);
             // Unlike the Return path, the button clears the box after adding. LinkToAdd keeps the
             // old link.

@@ -34,6 +34,7 @@ namespace OblaVik.Views
         }
         private void Online_Facebook_Panel_Drop(object sender, DragEventArgs e)
         {
+            (sender as StackPanel).Background = new SolidColorBrush(Colors.Transparent);
             // The panel's ToolTip carries the friend's ID. Single throws when no online friend, or
             // more than one, has that ID.
             FacebookService.User user = FacebookViewModel.User.OnlineFriends.Single(ob => ob.ID.Equals((sender as StackPanel).ToolTip.ToString()));
@@ -47,7 +48,7 @@ namespace OblaVik.Views
             }
         }
         /// <summary>
-        /// Highlights the friend panel while a drag is over it. DragLeave resets it to transparent.
+        /// Highlights the friend panel while a drag is over it. DragLeave and Drop reset it to transparent.
         /// </summary>
         private void Online_Facebook_Panel_DragEnter(object sender, DragEventArgs e)
         {

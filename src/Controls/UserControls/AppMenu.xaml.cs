@@ -210,9 +210,9 @@ namespace OblaVik.Controls.UserControls
         {
             var ThisControlAttr = GetType().GetCustomAttributes(typeof(LanguageSettings), true).FirstOrDefault() as LanguageSettings;
             
-            // Example: Path "AppMenu" with language code "en" gives "./Languages/AppMenu.en.lang",
-            // relative to the working directory.
-            languagePath = string.Format("{0}.{1}.{2}", ("./Languages/" + ThisControlAttr.Path), LanguageBase.LanguageCode, "lang");
+            // Example: Path "AppMenu" with language code "en" gives "Languages/AppMenu.en.lang",
+            // in the program's folder.
+            languagePath = string.Format("{0}.{1}.{2}", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages", ThisControlAttr.Path), LanguageBase.LanguageCode, "lang");
             if (languagePath != null)
             {
                 // With no file, Lang stays empty.

@@ -56,17 +56,19 @@ namespace OblaVik.Controls.Windows
             {
                 if (downloadListBox.Items != null)
                 {
-                    MessageBox.Show((e.NewItems[0] as Video).Title);
                     // Only the first new item is handled, even when a change adds several.
                     ListBoxItem lbi = downloadListBox.ItemContainerGenerator.ContainerFromIndex(e.NewStartingIndex) as ListBoxItem;
-                    lbi.LayoutTransform = new ScaleTransform(1, 1);
+                    if (lbi != null)
+                    {
+                        lbi.LayoutTransform = new ScaleTransform(1, 1);
 
-                    // This shrinks the new row's height from full to zero over 500 ms.
-                    DoubleAnimation da = new DoubleAnimation();
-                    da.From = 1;
-                    da.To = 0;
-                    da.Duration = new Duration(new TimeSpan(0, 0, 0, 0, 500));
-                    ((ScaleTransform)lbi.LayoutTransform).BeginAnimation(ScaleTransform.ScaleYProperty, da);
+                        // This grows the new row's height from zero to full over 500 ms.
+                        DoubleAnimation da = new DoubleAnimation();
+                        da.From = 0;
+                        da.To = 1;
+                        da.Duration = new Duration(new TimeSpan(0, 0, 0, 0, 500));
+                        ((ScaleTransform)lbi.LayoutTransform).BeginAnimation(ScaleTransform.ScaleYProperty, da);
+                    }
 
                     downloadListBox.ScrollIntoView(e.NewItems[0]);
                 }

@@ -51,9 +51,11 @@ namespace OblaVik.Services.Downloader
                 {
                     // Opens a separate connection just to read the headers, independent of the
                     // download client.
-                    var webClient = new WebClient();
-                    webClient.OpenRead(Video.DownloadUrl);
-                    this._sizeBytes = Convert.ToInt64(webClient.ResponseHeaders["Content-Length"]);
+                    using (var webClient = new WebClient())
+                    using (webClient.OpenRead(Video.DownloadUrl))
+                    {
+                        this._sizeBytes = Convert.ToInt64(webClient.ResponseHeaders["Content-Length"]);
+                    }
                 }
 
                 return this._sizeBytes;
@@ -83,6 +85,7 @@ namespace OblaVik.Services.Downloader
             var handle = new ManualResetEvent(false);
 
             // A fresh client per run, so a client disposed by an earlier Cancel is never reused.
+            client.Dispose();
             client = new WebClient();
             // A failed download is rethrown by Execute on the calling thread; thrown in this
             // callback, it would end the program and leave Execute waiting.
@@ -127,9 +130,10 @@ namespace OblaVik.Services.Downloader
             }
             finally
             {
-                // Releases the wait handle even when the Uri is rejected or the call throws.
-                // OnDownloadFinished is then skipped.
+                // Releases the wait handle and the client even when the Uri is rejected or the
+                // call throws. OnDownloadFinished is then skipped.
                 handle.Close();
+                client.Dispose();
             }
 
             OnDownloadFinished(EventArgs.Empty);
