@@ -641,7 +641,7 @@ namespace OblaVik.ViewModels
             ofd.Filter = "Any Document (.txt,.doc,.htm,.xml) (.*)|*.*";
             if (ofd.ShowDialog() == true)
             {
-                var content = new StreamReader(ofd.OpenFile()).ReadToEnd();
+                var content = File.ReadAllText(ofd.FileName);
                 Action<Video> act = (Video video) =>
                 {
 

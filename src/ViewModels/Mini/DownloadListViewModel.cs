@@ -148,7 +148,7 @@ namespace OblaVik.ViewModels.Mini
             {
 
                 // The whole file is read into one string, which YoutubeService parses for videos.
-                string input = new StreamReader(dlg.OpenFile()).ReadToEnd();
+                string input = File.ReadAllText(dlg.FileName);
 
                 YoutubeService.DoWorkWithVideos(video =>
                 {
