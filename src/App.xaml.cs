@@ -168,12 +168,6 @@ namespace OblaVik
             }).Start();
         }
 
-        void Dispatcher_UnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
-        {
-            CatchExceptionService.Catch(e.Exception.Message, null, true);
-            MainWindow.Close();
-        }
-
         void Current_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
             CatchExceptionService.Catch(e.Exception.Message, null, true);

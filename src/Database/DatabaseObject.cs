@@ -311,42 +311,35 @@ namespace OblaVik.Database
 
             using (MySqlConnection conn = new MySqlConnection(DatabaseConnection.conString))
             {
-                try
+                await conn.OpenAsync();
+                DbDataReader rdr = await new MySqlCommand("SELECT * FROM " + TableName, conn).ExecuteReaderAsync();
+
+                while (rdr.Read())
                 {
-                    await conn.OpenAsync();
-                    DbDataReader rdr = await new MySqlCommand("SELECT * FROM " + TableName, conn).ExecuteReaderAsync();
-
-                    while (rdr.Read())
+                    T temp = new T();
+                    PropertyInfo[] properties = temp.GetType().GetProperties();
+                    foreach (var prop in properties)
                     {
-                        T temp = new T();
-                        PropertyInfo[] properties = temp.GetType().GetProperties();
-                        foreach (var prop in properties)
+                        var attrs = prop.GetCustomAttributes(typeof(Column), true);
+                        if (attrs != null)
                         {
-                            var attrs = prop.GetCustomAttributes(typeof(Column), true);
-                            if (attrs != null)
+                            var custom_prop = attrs.Where(attr => attr.GetType() == typeof(Column)).FirstOrDefault();
+                            if (custom_prop != null)
                             {
-                                var custom_prop = attrs.Where(attr => attr.GetType() == typeof(Column)).FirstOrDefault();
-                                if (custom_prop != null)
-                                {
-                                    var cprop = (Column)custom_prop;
+                                var cprop = (Column)custom_prop;
 
-                                    // No boolean conversion is done here, so the property must
-                                    // accept the raw column value.
-                                    prop.SetValue(temp, rdr[cprop.Name], null);
-                                }
+                                // No boolean conversion is done here, so the property must
+                                // accept the raw column value.
+                                prop.SetValue(temp, rdr[cprop.Name], null);
                             }
                         }
-
-                        var result = func(temp);
-                        if (result)
-                        {
-                            finalList.Add(temp);
-                        }
                     }
-                }
-                catch (Exception)
-                {
-                    throw;
+
+                    var result = func(temp);
+                    if (result)
+                    {
+                        finalList.Add(temp);
+                    }
                 }
             }
             return finalList;
