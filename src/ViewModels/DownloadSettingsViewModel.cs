@@ -15,7 +15,7 @@ namespace OblaVik.ViewModels
         #region Commands
                     public  DownloadSettingsViewModel()
                       {
-                           ChangeDownloadsPath  = new DelegateCommand(new Action <object>(obj=>ChangeDownloadsPathVoid()));
+                           ChangeDownloadsPath  = new DelegateCommand(obj=>ChangeDownloadsPathVoid());
                      }
                    
                   public ICommand ChangeDownloadsPath { get; private set; }
@@ -104,7 +104,7 @@ namespace OblaVik.ViewModels
        
     
         #region Statics and Fields
-                public static ICommand SetDefaultDownloadType=new DelegateCommand(new Action<object>(obj=> defaultDownloadType(obj.ToString () )));
+                public static ICommand SetDefaultDownloadType=new DelegateCommand(obj=> defaultDownloadType(obj.ToString () ));
 
      #endregion
    }

@@ -244,7 +244,7 @@ namespace OblaVik.ViewModels {
 
                     // Invoke blocks until the UI thread has made the assignment, so this setter
                     // can be used from worker threads.
-                    Application.Current.Dispatcher.Invoke(new Action(() => { RightSideViewModel = value; }));
+                    Application.Current.Dispatcher.Invoke(() => { RightSideViewModel = value; });
                 }
                 else if (value is VideoViewModel) {
                     // A WPF window cannot be shown again after it is closed, so a closed one is
@@ -269,7 +269,7 @@ namespace OblaVik.ViewModels {
                     // The view left is the one GoPrev shows; after going back, GoNext shows it again.
                     if (value == PrevViewModel) { PrevViewModel = null; NextViewModel = LeftSideViewModel; }
                     else if (value != LeftSideViewModel) { PrevViewModel = LeftSideViewModel; NextViewModel = null; }
-                    Application.Current.Dispatcher.Invoke(new Action(() => { LeftSideViewModel = value; }));
+                    Application.Current.Dispatcher.Invoke(() => { LeftSideViewModel = value; });
                     Application.Current.MainWindow.Title = value.Title;
 
                     if (ViewModelChanged != null) {

@@ -159,18 +159,18 @@ namespace OblaVik.ViewModels
                 #region Actions
                            private void LoadDelegatesVoid()
                            {
-                                          Logout=new DelegateCommand(new Action<object>(obj=> logout()),
-                                          new Predicate<object>(obj=>App.IsLoggedIn ));
+                                          Logout=new DelegateCommand(obj=> logout(),
+                                          obj=>App.IsLoggedIn );
                                           
-                                           ChangePassword=new DelegateCommand(new Action<object>(obj=>UserExtented.Update (App.ThisUser)),
-                                              new Predicate<object>(obj=> App.IsLoggedIn && App.ThisUser.Password.Length>3));
+                                           ChangePassword=new DelegateCommand(obj=>UserExtented.Update (App.ThisUser),
+                                              obj=> App.IsLoggedIn && App.ThisUser.Password.Length>3);
                                               
-                                             RegisterOrLogin=new DelegateCommand(new Action<object>(obj=>registerorlogin()),
-                                                     new Predicate <object>(obj=> canregisterorlogin()));
+                                             RegisterOrLogin=new DelegateCommand(obj=>registerorlogin(),
+                                                     obj=> canregisterorlogin());
                                                      
-                                                 GoToUserPlaylist=new DelegateCommand(new Action<object>(playlist=> gotoplaylist (playlist as UserPlaylist )    ));
+                                                 GoToUserPlaylist=new DelegateCommand(playlist=> gotoplaylist (playlist as UserPlaylist )    );
                                                  
-                                            ChangeTheme=new DelegateCommand(new Action<object>(_theme=> changetheme (_theme as Theme)  ));
+                                            ChangeTheme=new DelegateCommand(_theme=> changetheme (_theme as Theme)  );
                                      
                            }
                 #endregion

@@ -108,11 +108,11 @@ namespace OblaVik.ViewModels
                     
                                                void LoadDelegates()
                                                   {
-                                                               DownloadVideo = new DelegateCommand(new Action<object>(o => OpenDownloadList()));
-                                                               OpenVideoToBrowser = new DelegateCommand(new Action<object>(vid => Open_Video_To_Browser(Video.YoutubeID)));
-                                                               VideoCopyLink=new DelegateCommand( new Action<object>(vid=>Copy_Video_Link(Video.YoutubeID) ));
-                                                               ShareVideo=new DelegateCommand (new Action<object>(vid=>FacebookViewModel.User.Share("http://youtube.com/watch?v="+Video.YoutubeID,Video.ImageUri)),
-                                                                                                               new Predicate<object>(vid=>MainWindow.MainWindowViewModel.FacebookVM !=null && FacebookViewModel.User !=null));
+                                                               DownloadVideo = new DelegateCommand(o => OpenDownloadList());
+                                                               OpenVideoToBrowser = new DelegateCommand(vid => Open_Video_To_Browser(Video.YoutubeID));
+                                                               VideoCopyLink=new DelegateCommand( vid=>Copy_Video_Link(Video.YoutubeID) );
+                                                               ShareVideo=new DelegateCommand (vid=>FacebookViewModel.User.Share("http://youtube.com/watch?v="+Video.YoutubeID,Video.ImageUri),
+                                                                                                               vid=>MainWindow.MainWindowViewModel.FacebookVM !=null && FacebookViewModel.User !=null);
                                                                      }
         
                            public static Window DownloadList{get{ return MainWindow.MainWindowViewModel.DownloadListVM.PopupList; }}

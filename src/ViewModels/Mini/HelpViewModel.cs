@@ -68,7 +68,7 @@ namespace OblaVik.ViewModels.Mini
             Title = LanguageBase.LanguageCode.Equals("el-GR") ? "Κέντρο βοήθειας" : "Help center";
 
            
-            SetSelectedHelpItemCommand = new DelegateCommand(new Action<object>(ob => SetSelectedHelpItem(ob as HelpItem)));
+            SetSelectedHelpItemCommand = new DelegateCommand(ob => SetSelectedHelpItem(ob as HelpItem));
         }
 
         private void SetSelectedHelpItem(HelpItem item)

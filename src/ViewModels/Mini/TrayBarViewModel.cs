@@ -44,12 +44,12 @@ namespace OblaVik.ViewModels.Mini
 
                private void LoadCommands()
                     {   
-                            OpenDownloadList=new DelegateCommand(new Action <object >(ob=>OpenDownloadListVoid()),
-                                 new Predicate<object>(ob=> CanShowDownloadList ));
+                            OpenDownloadList=new DelegateCommand(ob=>OpenDownloadListVoid(),
+                                 ob=> CanShowDownloadList );
                             
-                            RestoreMainWindow=new DelegateCommand(new Action <object >(ob=>OpenMainWindowVoid()));
+                            RestoreMainWindow=new DelegateCommand(ob=>OpenMainWindowVoid());
                             
-                            OpenHelp=new DelegateCommand(new Action <object >(tx  =>OpenHelpWindow(tx.ToString() )  ));
+                            OpenHelp=new DelegateCommand(tx  =>OpenHelpWindow(tx.ToString() )  );
                     }
               #endregion
       #endregion
