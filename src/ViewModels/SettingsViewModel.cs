@@ -234,7 +234,7 @@ namespace OblaVik.ViewModels
                                 {
                                     UserExtented.Logout(App.ThisUser);
                                  }
-                              catch(Exception wx){}
+                              catch(Exception){}
                              Application.Current.MainWindow.Close (); 
                            }
                           

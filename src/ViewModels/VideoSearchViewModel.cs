@@ -103,15 +103,15 @@ namespace OblaVik.ViewModels
         /// </summary>
         private void download_generic(object obj, string parameter, bool isaudio = false)
         {
-            var skata = (Video)obj;
-            MainWindowViewModel.DownloadListVM.AddVideoToDownload(skata, DownloadListViewModel.OpenMode.View, parameter);
+            var video = (Video)obj;
+            MainWindowViewModel.DownloadListVM.AddVideoToDownload(video, DownloadListViewModel.OpenMode.View, parameter);
             if (isaudio)
             {
-                MainWindowViewModel.DownloadListVM.DownloadAudioVoid(skata, parameter);
+                MainWindowViewModel.DownloadListVM.DownloadAudioVoid(video, parameter);
             }
             else
             {
-                MainWindowViewModel.DownloadListVM.DownloadVideoVoid(skata, parameter);
+                MainWindowViewModel.DownloadListVM.DownloadVideoVoid(video, parameter);
             }
         }
 

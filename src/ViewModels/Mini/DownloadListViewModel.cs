@@ -69,7 +69,7 @@ namespace OblaVik.ViewModels.Mini
         /// Lock object passed to EnableCollectionSynchronization and taken by each change, because
         /// import and download callbacks touch the list from non-UI threads. Shared, as the list is.
         /// </summary>
-        private static object _listclock = new object();
+        private static object _listLock = new object();
         #region Commands implementations
 
         public ICommand DownloadVideo { get; private set; }
@@ -119,7 +119,7 @@ namespace OblaVik.ViewModels.Mini
             this.DownloadAudioAAC = new DelegateCommand(obj => this.DownloadAudioVoid(obj, "aac"));
             this.DownloadAudioVORBIS = new DelegateCommand(obj => this.DownloadAudioVoid(obj, "vorbis"));
             this.PlayVideo = new DelegateCommand(obj => this.PlayVideoVoid(obj as Video));
-            this.RemoveFromList = new DelegateCommand(obj => { lock (_listclock) this.List.Remove(obj as Video); });
+            this.RemoveFromList = new DelegateCommand(obj => { lock (_listLock) this.List.Remove(obj as Video); });
 
             SpeechService.AddSupport(this);
         }
@@ -446,7 +446,7 @@ namespace OblaVik.ViewModels.Mini
         {
             DownloadSettingsVM = new DownloadSettingsViewModel();
             this.LinkToAdd = this.Language.LinkToAddText;
-            BindingOperations.EnableCollectionSynchronization(this.List, _listclock);
+            BindingOperations.EnableCollectionSynchronization(this.List, _listLock);
             this.LoadDelegateCommands();
         }
 
@@ -456,7 +456,7 @@ namespace OblaVik.ViewModels.Mini
         public DownloadListViewModel(Video _video)
         {
             this.LinkToAdd = this.Language.LinkToAddText;
-            BindingOperations.EnableCollectionSynchronization(this.List, _listclock);
+            BindingOperations.EnableCollectionSynchronization(this.List, _listLock);
 
             if (_video != null)
             {
@@ -614,7 +614,7 @@ namespace OblaVik.ViewModels.Mini
                 {
                         // The duplicate check is against the static list, so an ID already present
                         // from any instance is not added twice.
-                        lock (_listclock)
+                        lock (_listLock)
                         {
                             if (!VideosList.Any(ob => ob.YoutubeID == _video.YoutubeID))
                             {

@@ -94,36 +94,36 @@ namespace OblaVik.ViewModels.Mini
             {
                 //Load each file
 
-                XmlDocument doc2 = new XmlDocument();
-                doc2.XmlResolver = null;
+                XmlDocument topicDoc = new XmlDocument();
+                topicDoc.XmlResolver = null;
                 // A HelpItem entry without a File element throws here.
-                doc2.Load($@"{HelpServer}/{LanguageBase.LanguageCode}/{node["File"].InnerText}");
+                topicDoc.Load($@"{HelpServer}/{LanguageBase.LanguageCode}/{node["File"].InnerText}");
                 // The absolute path matches only a root element named HelpItem, so each file adds
                 // at most one topic.
-                XmlNodeList nodeList2 = doc2.DocumentElement.SelectNodes("/HelpItem");
+                XmlNodeList topicNodes = topicDoc.DocumentElement.SelectNodes("/HelpItem");
 
-                foreach (XmlNode nodeChild in nodeList2)
+                foreach (XmlNode nodeChild in topicNodes)
                 {
-                    HelpItem HelpItem = XmlToClass.ConvertXmlToClass<HelpItem>(nodeChild);
+                    HelpItem helpItem = XmlToClass.ConvertXmlToClass<HelpItem>(nodeChild);
 
                     // When conversion leaves Items unset, subtopics are read from the children of
                     // the topic's last child node.
-                    if (HelpItem.Items == null)
+                    if (helpItem.Items == null)
                     {
                         var child = nodeChild.LastChild;
 
                         if (child != null)
                         {
-                            HelpItem.Items = new List<HelpItem>();
+                            helpItem.Items = new List<HelpItem>();
 
                             foreach (XmlNode childChild in child.ChildNodes)
                             {
-                                HelpItem.Items.Add(XmlToClass.ConvertXmlToClass<HelpItem>(childChild));
+                                helpItem.Items.Add(XmlToClass.ConvertXmlToClass<HelpItem>(childChild));
                             }
                         }
                     }
 
-                    HelpItems.Add(HelpItem);
+                    HelpItems.Add(helpItem);
                 }
             }
         }
