@@ -402,10 +402,8 @@ namespace OblaVik.ViewModels
                     {
                         pl = Playlist;
                         DataCollection<UserPlaylist>.ObjectsToSave.Add(Playlist);
-                        foreach (var rvid in Playlist.Videos)
+                        foreach (var vid in Playlist.Videos)
                         {
-                            var vid = rvid;
-
                             if (vid.ID == 0)
                             {
                                 vid.PlaylistID = pl.ID;
@@ -421,9 +419,8 @@ namespace OblaVik.ViewModels
                         // This blocks until the new record exists, because its ID is needed as
                         // every video's PlaylistID.
                         var result = task.Result;
-                        foreach (Video rvid in Playlist.Videos)
+                        foreach (Video vid in Playlist.Videos)
                         {
-                            var vid = rvid;
                             vid.PlaylistID = result.ID;
                             vid.AddedDate = DateTime.Now;
                             // The videos are copied onto the newly created playlist so that the
@@ -484,9 +481,8 @@ namespace OblaVik.ViewModels
 
             rootElement.SetAttribute("name", Playlist.Name);
             playlist.AppendChild(rootElement);
-            foreach (var rvid in Playlist.Videos)
+            foreach (var vid in Playlist.Videos)
             {
-                var vid = rvid;
                 // Only the YoutubeID is exported for each video. Import reads the first child of
                 // each video element, so YoutubeID must stay the first child.
                 XmlNode videoElement = playlist.CreateElement("video");
@@ -576,9 +572,8 @@ namespace OblaVik.ViewModels
                     Playlist.Name = root.GetAttribute("name");
                     Playlist.Videos = new ObservableCollection<Video>();
                 }
-                foreach (XmlNode rVideo in videos)
+                foreach (XmlNode video in videos)
                 {
-                    var video = rVideo;
                     // Each lookup is waited on with Result, so the dialog thread stays blocked
                     // until every video has been converted.
                     Playlist += YoutubeService.ConvertFromYID(video.FirstChild.InnerText).Result;
@@ -762,11 +757,10 @@ namespace OblaVik.ViewModels
                 if (!string.IsNullOrWhiteSpace(App.FirstArgument))
                 {
 
-                    string current = App.FirstArgument;
                     Application.Current.MainWindow.Cursor = Cursors.Wait;
                     var doc = new XmlDocument();
                     doc.XmlResolver = null;
-                    doc.Load(current);
+                    doc.Load(App.FirstArgument);
                     var root = doc.DocumentElement;
                     var videos = root.SelectNodes("/Playlist/video");
                     if (Playlist == null || LoadingPlaylists)
@@ -775,9 +769,8 @@ namespace OblaVik.ViewModels
                         Playlist.Name = root.GetAttribute("name");
                         Playlist.Videos = new ObservableCollection<Video>();
                     }
-                    foreach (XmlNode rVideo in videos)
+                    foreach (XmlNode video in videos)
                     {
-                        var video = rVideo;
                         Playlist += await YoutubeService.ConvertFromYID(video.FirstChild.InnerText);
                     }
                     OnPropertyChanged("Playlist");
@@ -786,10 +779,9 @@ namespace OblaVik.ViewModels
             }
             catch (Exception e)
             {
-                var fefEx = e;
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    MessageBox.Show(fefEx.Message);
+                    MessageBox.Show(e.Message);
                 });
             }
         }

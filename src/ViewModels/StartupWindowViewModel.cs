@@ -170,7 +170,7 @@ namespace OblaVik.ViewModels
             MainWindow.MainWindowViewModel = new MainWindowViewModel();
 
             //this class async task is importand it handles the asynchronous setup before loading the main window
-            MainWindowAsyncTask MainTask = new MainWindowAsyncTask(this);
+            new MainWindowAsyncTask(this);
         }
 
         

@@ -84,7 +84,7 @@ namespace OblaVik.ViewModels
                            get
                           {
                               if(Video != null && Video.Link != null && Video.Link.ToString ().Contains ("autoplay")&&AutoPlay)
-                              {return Video.Link .ToString ().Replace ("autoplay=0", "autoplay=1")  ; ;}
+                              {return Video.Link .ToString ().Replace ("autoplay=0", "autoplay=1");}
                               if(Video == null || Video.Link == null) { return "http://home-page.example"; }
                               
                               string auto="0";

@@ -471,14 +471,12 @@ namespace OblaVik.ViewModels.Mini
         public static Video ConvertToDownloadVideo(Video _video)
         {
             // Download state is not copied, so the new item starts with its own fresh status.
-            Video result = new Video()
+            return new Video()
             {
                 Title = _video.Title,
                 Image = _video.Image,
                 YoutubeID = _video.YoutubeID
             };
-
-            return result;
         }
         #endregion
 
