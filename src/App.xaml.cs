@@ -128,8 +128,8 @@ namespace OblaVik
 
             if (e.Args != null)
                 if (e.Args.Length > 0)
-                    if (e.Args[0].ToString().Contains(".oblavik"))  //Means that the user clicked to open a .oblavik file
-                        FirstArgument = e.Args[0].ToString();  //Save this value because this will be the file that will be retrieved from the user
+                    if (e.Args[0].Contains(".oblavik"))  //Means that the user clicked to open a .oblavik file
+                        FirstArgument = e.Args[0];  //Save this value because this will be the file that will be retrieved from the user
 
             if (LanguageSettings.LanguageCode == null)
             {
@@ -180,8 +180,6 @@ namespace OblaVik
             Dispatcher.Invoke(() => MainWindow.Close());
         }
 
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
         [STAThread]
         public static void Main()
         {

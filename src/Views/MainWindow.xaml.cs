@@ -10,7 +10,6 @@ namespace OblaVik.Views
     using OblaVik.Models;
     using OblaVik.Controls.Windows;
     using System.Diagnostics;
-    using system = System;
     using System.Windows.Input;
     using OblaVik.Services;
     using System.Linq;
@@ -115,7 +114,7 @@ namespace OblaVik.Views
                 (sender as MenuItem).Icon = new Image()
                 {
                     Source = new System.Windows.Media.Imaging.BitmapImage(
-                        new system.Uri(FtpFileService.HttpServer + "/Images/friends.png", system.UriKind.RelativeOrAbsolute))
+                        new Uri(FtpFileService.HttpServer + "/Images/friends.png", UriKind.RelativeOrAbsolute))
                     {
                         DecodePixelHeight = 15,
                         DecodePixelWidth = 15,

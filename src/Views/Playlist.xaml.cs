@@ -39,7 +39,7 @@ namespace OblaVik.Views
         {
             if (e.Key == Key.Return)
             {
-                var line = (sender as TextBox).Text.ToString();
+                var line = (sender as TextBox).Text;
                 // An empty line is ignored, so Return never blanks the playlist name.
                 if (!string.IsNullOrEmpty(line))
                 {
@@ -51,17 +51,15 @@ namespace OblaVik.Views
         {
             if (e.RemovedItems.Count > 0)
             {
-                foreach (object vid in e.RemovedItems)
+                foreach (Video video in e.RemovedItems)
                 {
-                    Video video = (Video)vid;
                     vids.Remove(video);
                 }
             }
             if (e.AddedItems.Count > 0)
             {
-                foreach (object vid in e.AddedItems)
+                foreach (Video video in e.AddedItems)
                 {
-                    Video video = (Video)vid;
                     vids.Add(video);
                 }
             }

@@ -69,7 +69,7 @@ namespace OblaVik.Views
                 else
                 {
                     // The panel is looked up before its entry is removed.
-                    VideoContainers_Selected[e].Background = new SolidColorBrush(Colors.Transparent); ;
+                    VideoContainers_Selected[e].Background = new SolidColorBrush(Colors.Transparent);
                     VideoContainers_Selected.Remove(e);
                     vm.SelectedVideos.Remove(e);
                 }

@@ -18,7 +18,7 @@ namespace OblaVik.Controls.UserControls
         /// </summary>
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            App.ThisUser.Password = ((PasswordBox)sender).Password.ToString();
+            App.ThisUser.Password = ((PasswordBox)sender).Password;
         }
     }
 }

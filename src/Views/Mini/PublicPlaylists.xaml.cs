@@ -4,7 +4,6 @@ namespace OblaVik.Views.Mini
     using System.Windows.Controls;
     using ViewModels.Mini;
     using System.Windows.Media.Animation;
-    using system = System;
 
     /// <summary>
     /// Interaction logic for PublicPlaylists.xaml
