@@ -5,18 +5,18 @@ namespace OblaVik.Converters
 {
     public class ListConverter
     {
-        public static ObservableCollection<T> Collection<T>(IEnumerable _original)
+        public static ObservableCollection<T> Collection<T>(IEnumerable items)
         {
-            var ints = new ObservableCollection<T>();
+            var collection = new ObservableCollection<T>();
 
             // Each element is cast to T, and an element of another type throws
             // InvalidCastException.
-            foreach (T keyValuePair in _original)
+            foreach (T item in items)
             {
-                ints.Add(keyValuePair);
+                collection.Add(item);
             }
 
-            return ints;
+            return collection;
         } 
     }
 }

@@ -11,9 +11,9 @@ namespace OblaVik.Helpers
         /// <summary>
         /// Saves the specified content to the specified file in the isolated storage of the program
         /// </summary>
-        /// <param name="theVariable">The file where the save will take place</param>
+        /// <param name="fileName">The file where the save will take place</param>
         /// <param name="contentToSave">The content that will be written into the specified file</param>
-        public static void Save(string theVariable, string contentToSave)
+        public static void Save(string fileName, string contentToSave)
         {
             // The store is per user and per assembly, so another assembly sees different files
             // under the same name.
@@ -21,7 +21,7 @@ namespace OblaVik.Helpers
 
             // FileMode.Create truncates an existing file, so each save replaces the previous
             // content.
-            using (var isoStream = new IsolatedStorageFileStream(theVariable, FileMode.Create, isoStore))
+            using (var isoStream = new IsolatedStorageFileStream(fileName, FileMode.Create, isoStore))
             {
                 using (var writer = new StreamWriter(isoStream))
                 {
@@ -36,13 +36,13 @@ namespace OblaVik.Helpers
         /// Saves a class to the specified file
         /// </summary>
         /// <typeparam name="T">The class type</typeparam>
-        /// <param name="theVariable">The file where the object will be saved to</param>
+        /// <param name="fileName">The file where the object will be saved to</param>
         /// <param name="objectToSave">The object that will be saved to the specified file</param>
-        public static void SaveObject<T>(string theVariable, object objectToSave)
+        public static void SaveObject<T>(string fileName, object objectToSave)
         {
             var isoStore = IsolatedStorageFile.GetUserStoreForAssembly();
 
-            using (var isoStream = new IsolatedStorageFileStream(theVariable, FileMode.Create, isoStore))
+            using (var isoStream = new IsolatedStorageFileStream(fileName, FileMode.Create, isoStore))
             {
                 // T must match the type later passed to ReadObject for the same file.
                 var serializer = new DataContractSerializer(typeof(T));
@@ -54,38 +54,38 @@ namespace OblaVik.Helpers
         /// Reads a file that is stored in isolated storage, and returns the object serialized in it
         /// </summary>
         /// <typeparam name="T">The class type</typeparam>
-        /// <param name="theVariable">The file to read from</param>
+        /// <param name="fileName">The file to read from</param>
         /// <returns>The object contained in that file</returns>
-        public static object ReadObject<T>(string theVariable)
+        public static object ReadObject<T>(string fileName)
         {
-            object seenHistory = null;
+            object result = null;
             var isoStore = IsolatedStorageFile.GetUserStoreForAssembly();
 
             // A missing file is created empty here, and null is returned.
-            using (var isoStream = new IsolatedStorageFileStream(theVariable, FileMode.OpenOrCreate, isoStore))
+            using (var isoStream = new IsolatedStorageFileStream(fileName, FileMode.OpenOrCreate, isoStore))
             {
                 // Files of 50 bytes or less count as holding no object and give null, which covers
                 // files emptied by Clear.
                 if (isoStream.Length > 50)
                 {
                     var serializer = new DataContractSerializer(typeof(T));
-                    seenHistory = serializer.ReadObject(isoStream);
+                    result = serializer.ReadObject(isoStream);
                 }
             }
-            return seenHistory;
+            return result;
         }
 
         /// <summary>
         /// Clears a file
         /// </summary>
-        /// <param name="theVariable">The file that will be cleared</param>
-        public static void Clear(string theVariable)
+        /// <param name="fileName">The file that will be cleared</param>
+        public static void Clear(string fileName)
         {
             var isoStore = IsolatedStorageFile.GetUserStoreForAssembly();
 
             // This leaves a line terminator, so Read afterwards returns a list with one empty
             // string, not an empty list.
-            using (var isoStream = new IsolatedStorageFileStream(theVariable, FileMode.Create, isoStore))
+            using (var isoStream = new IsolatedStorageFileStream(fileName, FileMode.Create, isoStore))
             {
                 using (var writer = new StreamWriter(isoStream))
                 {
@@ -97,15 +97,15 @@ namespace OblaVik.Helpers
         /// <summary>
         /// Reads a file that is stored in isolated storage, and returns the comma-separated values of its first line
         /// </summary>
-        /// <param name="theVariable">The file to read from</param>
+        /// <param name="fileName">The file to read from</param>
         /// <returns>The read values as a list</returns>
-        public static List<object> Read(string theVariable)
+        public static List<object> Read(string fileName)
         {
             var list = new List<object>();
 
             var isoStore = IsolatedStorageFile.GetUserStoreForAssembly();
 
-            using (var isoStream = new IsolatedStorageFileStream(theVariable, FileMode.OpenOrCreate, isoStore))
+            using (var isoStream = new IsolatedStorageFileStream(fileName, FileMode.OpenOrCreate, isoStore))
             {
                 using (var reader = new StreamReader(isoStream))
                 {

@@ -177,13 +177,13 @@ namespace OblaVik.Views
             // is swallowed, and every later style line is skipped.
             try
             {
-                var o = webBrowser.Document as mshtml.IHTMLDocument3;
-                o.getElementById("body-container").style.overflow = "hidden";
-                o.getElementById("yt-masthead-signin").style.visibility = "collapse";
-                o.getElementById("yt-masthead-container").style.visibility = "collapse";
-                o.getElementById("alerts").style.visibility = "collapse";
-                o.getElementById("watch7-content").style.visibility = "collapse";
-                o.getElementById("yt-hitchhiker-feedback").style.visibility = "collapse";
+                var document = webBrowser.Document as mshtml.IHTMLDocument3;
+                document.getElementById("body-container").style.overflow = "hidden";
+                document.getElementById("yt-masthead-signin").style.visibility = "collapse";
+                document.getElementById("yt-masthead-container").style.visibility = "collapse";
+                document.getElementById("alerts").style.visibility = "collapse";
+                document.getElementById("watch7-content").style.visibility = "collapse";
+                document.getElementById("yt-hitchhiker-feedback").style.visibility = "collapse";
                 (webBrowser.Document as mshtml.IHTMLDocument2).body.style.marginTop = "-70px";
                 (webBrowser.Document as mshtml.IHTMLDocument2).body.style.overflow = "hidden";
                 (webBrowser.Document as mshtml.IHTMLDocument2).body.style.backgroundColor = ThemeService.ThisTheme.LeftBackgroundColor;

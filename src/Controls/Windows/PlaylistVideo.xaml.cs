@@ -77,13 +77,13 @@ namespace OblaVik.Controls.Windows
 
             // Each id must exist on the loaded page. getElementById returns null for a missing id,
             // and the style access then throws.
-            IHTMLDocument3 tc = webBrowser.Document as IHTMLDocument3;
-            tc.getElementById("body-container").style.overflow = "hidden";
-            tc.getElementById("yt-masthead-signin").style.visibility = "collapse";
-            tc.getElementById("yt-masthead-container").style.visibility = "collapse";
-            tc.getElementById("alerts").style.visibility = "collapse";
-            tc.getElementById("watch7-content").style.visibility = "collapse";
-            tc.getElementById("yt-hitchhiker-feedback").style.visibility = "collapse";
+            IHTMLDocument3 document = webBrowser.Document as IHTMLDocument3;
+            document.getElementById("body-container").style.overflow = "hidden";
+            document.getElementById("yt-masthead-signin").style.visibility = "collapse";
+            document.getElementById("yt-masthead-container").style.visibility = "collapse";
+            document.getElementById("alerts").style.visibility = "collapse";
+            document.getElementById("watch7-content").style.visibility = "collapse";
+            document.getElementById("yt-hitchhiker-feedback").style.visibility = "collapse";
 
             (webBrowser.Document as IHTMLDocument2).body.style.marginTop = "-70px";
             (webBrowser.Document as IHTMLDocument2).body.style.overflow = "hidden";
