@@ -52,9 +52,9 @@ namespace OblaVik.Models
                     return false;
 
                 // Treats w and o as equal and rejects a new term that extends a stored one.
-                var compare2 = compare.Replace('w', 'o');
-                var term2 = term.Replace('w', 'o');
-                if (term2.Contains(compare2))
+                var foldedCompare = compare.Replace('w', 'o');
+                var foldedTerm = term.Replace('w', 'o');
+                if (foldedTerm.Contains(foldedCompare))
                     return false;
 
                 if (compare.Contains('-') && term.Contains('-'))

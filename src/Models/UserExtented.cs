@@ -9,9 +9,9 @@ namespace OblaVik.Models
 
         public static bool TryLogin(User user)
         {
-            DatabaseObject<User> carObject = new DatabaseObject<User>();
+            DatabaseObject<User> users = new DatabaseObject<User>();
             if (Login(user) == true) { return true; }
-			else if (carObject.Single(ob => ob.Mail.ToLower().Equals(user.Mail.ToLower())).Result != null)
+			else if (users.Single(ob => ob.Mail.ToLower().Equals(user.Mail.ToLower())).Result != null)
 			{
 				return false;
 			}
@@ -19,7 +19,7 @@ namespace OblaVik.Models
 			{
                 user.LastActionDate = DateTime.Now;
                 user.ThemeName = "default";
-                return Login(carObject.Create(user, true).Result);
+                return Login(users.Create(user, true).Result);
 			}
 		}
 

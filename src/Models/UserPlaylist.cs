@@ -75,14 +75,14 @@ namespace OblaVik.Models
                 // collection before it is filled.
                 this.Videos = new ObservableCollection<Video>();
                 var DbObject = new DatabaseObject<Video>();
-                var videosId = DbObject.Where(ob => ob.PlaylistID.Equals(this.ID)).Result.ToList();
-                for (var i = 0; i < videosId.Count(); i++)
+                var storedVideos = DbObject.Where(ob => ob.PlaylistID.Equals(this.ID)).Result.ToList();
+                for (var i = 0; i < storedVideos.Count(); i++)
                 {
                     // A video that fails to convert is skipped, so one bad entry does not stop the
                     // rest of the playlist from loading.
                     try
                     {
-                        Video video = YoutubeService.ConvertFromYID(videosId[i].YoutubeID, videosId[i].ID).Result;
+                        Video video = YoutubeService.ConvertFromYID(storedVideos[i].YoutubeID, storedVideos[i].ID).Result;
                         // Kept, so that saving the playlist again does not move its stored videos.
                         video.PlaylistID = this.ID;
                         Videos.Add(video);

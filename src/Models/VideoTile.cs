@@ -80,19 +80,16 @@ namespace OblaVik.Models
             }
         }
         
-        /// <summary>
-        /// The raised name must stay "InsidePlaylists" to match the property, not the field.
-        /// </summary>
-        private int _insideOnPlaylist = 0;
+        private int _insidePlaylists = 0;
         public int InsidePlaylists
         {
             get
             {
-                return _insideOnPlaylist;
+                return _insidePlaylists;
             }
             set
             {
-                _insideOnPlaylist = value;
+                _insidePlaylists = value;
                 OnPropertyChanged("InsidePlaylists");
             }
         }
