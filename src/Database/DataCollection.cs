@@ -17,12 +17,9 @@ namespace OblaVik.Database
         public static void Save()
         {
             var db = new DatabaseObject<T>();
-            T dbo;
 
-            foreach (var d in ObjectsToSave.Except(ObjectsToRemove))
+            foreach (var dbo in ObjectsToSave.Except(ObjectsToRemove))
             {
-                dbo = d;
-
                 // A positive ID counts as already stored, and zero or less is created.
                 if (dbo.ID > 0)
                 {
@@ -30,14 +27,12 @@ namespace OblaVik.Database
                 }
                 else
                 {
-                    var h = db.Create(dbo, false).Result;
+                    db.Create(dbo, false).Wait();
                 }
             }
 
-            foreach (var d in ObjectsToRemove)
+            foreach (var dbo in ObjectsToRemove)
             {
-                dbo = d;
-
                 db.Delete(dbo);
             }
         }

@@ -63,11 +63,11 @@ namespace OblaVik.Database
                                                 // Any nonzero value maps to true, so 2 gives true
                                                 // and 0 gives false. If the text does not fit in a
                                                 // short, the int parse below is tried instead.
-                                                prop.SetValue(temp, (short.Parse(rdr[cprop.Name].ToString()) == 0 ? 0 : 1) == 1, null);
+                                                prop.SetValue(temp, short.Parse(rdr[cprop.Name].ToString()) != 0, null);
                                             }
                                             catch
                                             {
-                                                prop.SetValue(temp, (int.Parse(rdr[cprop.Name].ToString()) == 0 ? 0 : 1) == 1, null);
+                                                prop.SetValue(temp, int.Parse(rdr[cprop.Name].ToString()) != 0, null);
                                             }
                                         }
                                         else
@@ -275,9 +275,7 @@ namespace OblaVik.Database
                         {
                             // Unboxing needs the value to be a boxed Int32, otherwise it throws
                             // InvalidCastException.
-                            var returned = (int)rdr[cprop.Name];
-                            var toBool = ((returned == 0 ? 0 : 1) == 1);
-                            prop.SetValue(obj, toBool, null);
+                            prop.SetValue(obj, (int)rdr[cprop.Name] != 0, null);
                         }
                         else
                         {
@@ -335,8 +333,7 @@ namespace OblaVik.Database
                         }
                     }
 
-                    var result = func(temp);
-                    if (result)
+                    if (func(temp))
                     {
                         finalList.Add(temp);
                     }
@@ -350,8 +347,6 @@ namespace OblaVik.Database
         /// </summary>
         public async Task<T> Single(Func<T, bool> func)
         {
-            DataTable final = new DataTable();
-
             using (MySqlConnection conn = new MySqlConnection(DatabaseConnection.conString))
             {
                 conn.Open();
@@ -379,8 +374,7 @@ namespace OblaVik.Database
                         }
                     }
 
-                    var result = func(temp);
-                    if (result)
+                    if (func(temp))
                     {
                         return temp;
                     }

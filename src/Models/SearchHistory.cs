@@ -40,7 +40,6 @@ namespace OblaVik.Models
         public static async Task<bool> SaveSearchTerm(string term)
         {
             term = term.ToLower();
-            var comparable = term;
             // SearchTerms must be set first; every entry is compared, whatever its language.
             foreach (var exist in SearchHistory.SearchTerms)
             {
@@ -79,11 +78,11 @@ namespace OblaVik.Models
             }
 
             // Added before the database write, so the term stays listed if Create throws.
-            SearchHistory.SearchTerms.Add(comparable);
+            SearchHistory.SearchTerms.Add(term);
             var history = new DatabaseObject<SearchHistory>();
             var search = new SearchHistory()
             {
-                SearchTerm = comparable,
+                SearchTerm = term,
                 Language = LanguageBase.LanguageCode
             };
 

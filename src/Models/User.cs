@@ -30,7 +30,7 @@ namespace OblaVik.Models
                 // set later is recomputed on the next read.
                 if (string.IsNullOrEmpty(name))
                 {
-                    name = Mail.Split('@')[0].ToString();
+                    name = Mail.Split('@')[0];
                 }
                 return name;
             }

@@ -108,9 +108,7 @@ namespace OblaVik.Models
 
         public static UserPlaylist operator +(UserPlaylist pl1, UserPlaylist pl2)
         {
-            UserPlaylist new_playlist = new UserPlaylist();
-
-            return new_playlist;
+            return new UserPlaylist();
         }
 
 
@@ -120,18 +118,16 @@ namespace OblaVik.Models
         /// </summary>
         public static UserPlaylist operator +(UserPlaylist playlist, IEnumerable<Video> _videos)
         {
-            UserPlaylist new_playlist = playlist;
             foreach (Video video in _videos)
-                new_playlist.videos.Add(video);
-            return new_playlist;
+                playlist.videos.Add(video);
+            return playlist;
         }
 
         public static UserPlaylist operator -(UserPlaylist playlist, IEnumerable<Video> _videosToRemove)
         {
-            UserPlaylist new_playlist = playlist;
             foreach (Video video in _videosToRemove)
-                new_playlist.Videos.Remove(video);
-            return new_playlist;
+                playlist.Videos.Remove(video);
+            return playlist;
         }
 
         /// <summary>
@@ -139,15 +135,13 @@ namespace OblaVik.Models
         /// </summary>
         public static UserPlaylist operator -(UserPlaylist pl, Video _video)
         {
-            UserPlaylist new_playlist = pl;
-            new_playlist.Videos.Remove(_video);
-            return new_playlist;
+            pl.Videos.Remove(_video);
+            return pl;
         }
         public static UserPlaylist operator +(UserPlaylist playlist, Video _video)
         {
-            UserPlaylist new_playlist = playlist;
-            new_playlist.Videos.Add(_video);
-            return new_playlist;
+            playlist.Videos.Add(_video);
+            return playlist;
         }
 
         /// <summary>
@@ -156,16 +150,14 @@ namespace OblaVik.Models
         /// </summary>
         public static ObservableCollection<UserPlaylist> operator +(ObservableCollection<UserPlaylist> playlists, UserPlaylist pl)
         {
-            ObservableCollection<UserPlaylist> newPls = playlists;
-            newPls.Add(pl);
-            return newPls;
+            playlists.Add(pl);
+            return playlists;
         }
 
         public static ObservableCollection<UserPlaylist> operator -(ObservableCollection<UserPlaylist> playlists, UserPlaylist pl)
         {
-            ObservableCollection<UserPlaylist> newPls = playlists;
-            newPls.Remove(pl);
-            return newPls;
+            playlists.Remove(pl);
+            return playlists;
         }
 
     }

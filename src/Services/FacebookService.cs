@@ -39,11 +39,9 @@ namespace OblaVik.Services
         {
             get
             {
-                string url = String.Format("https://www.facebook.com/dialog/oauth?" +
+                return String.Format("https://www.facebook.com/dialog/oauth?" +
                     "client_id={0}&redirect_uri=https://www.facebook.com/connect/login_success.html&response_type=token&scope={1}",
                     AppID, Scope);
-
-                return url;
             }
         }
 
@@ -149,7 +147,7 @@ namespace OblaVik.Services
            // This post is synchronous and blocks until the upload returns.
            using (var image = File.OpenRead(ImagePath))
            {
-               dynamic result =  Client.Post(method, new {  status = status , source = new FacebookMediaStream() {  ContentType = "image/jpg" , 
+               Client.Post(method, new {  status = status , source = new FacebookMediaStream() {  ContentType = "image/jpg" , 
                    FileName = Path.GetFileName(ImagePath) }.SetValue(image) });
            }
         }

@@ -29,9 +29,7 @@ namespace OblaVik.Services
                 using (var ftpStream = response.GetResponseStream())
                 using (var reader = new StreamReader(ftpStream))
                 {
-                    var directories = await reader.ReadToEndAsync();
-
-                    return directories;
+                    return await reader.ReadToEndAsync();
                 }
             }
             catch (Exception)
